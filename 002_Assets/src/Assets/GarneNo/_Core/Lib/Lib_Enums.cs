@@ -1,0 +1,6 @@
+namespace GarneNo.Core.Lib
+{
+    public class Lib_Enums
+    {
+    }
+}

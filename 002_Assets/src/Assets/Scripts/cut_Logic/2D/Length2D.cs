@@ -1,0 +1,10 @@
+using System.Net.Security;
+using UnityEngine;
+
+public class Length2D
+{
+    public Length2D()
+    {
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace PDFjet.NET
+{
+    public interface IDrawable
+    {
+        float[] DrawOn(Page page);
+    }
+}
