@@ -159,6 +159,7 @@ namespace GarneNo_Print_Utility
             catch(Exception e)
             {
                 flag = false;
+                exitCode = CHECK_FAULT;
                 Log("CheckPath Error \n"+path +"\n"+e.ToString());
             }
             return flag;
@@ -177,13 +178,13 @@ namespace GarneNo_Print_Utility
             {
                 if (cursor < PageCount - 1)
                 {
-                    e.Graphics.DrawImage(pngs[cursor], e.Graphics.VisibleClipBounds);
+                    e.Graphics.DrawImage(pngs[cursor], e.PageBounds);
                     cursor++;
                     e.HasMorePages = true;
                 }
                 else
                 {
-                    e.Graphics.DrawImage(pngs[cursor], e.Graphics.VisibleClipBounds);
+                    e.Graphics.DrawImage(pngs[cursor], e.PageBounds);
                     e.HasMorePages = false;
                 }
             }
