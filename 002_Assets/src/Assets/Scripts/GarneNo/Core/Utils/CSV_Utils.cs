@@ -51,6 +51,8 @@ namespace GarneNo.Core.Utils
 						else if (!ss[j].Equals('"')) str += ss[j];
 
 					}
+					celll.value = str;
+					row.Cells.Add(celll);
 					if (row.Cells.Count > curCount) curCount = row.Cells.Count;
 					globcount++;
 					tbl.Rows.Add(row);
