@@ -58,7 +58,7 @@ public class DXF_Writer
             if (sheets != null && sheets.Length > 0)
                 for (int i = 0; i < sheets.Length; i++)
                 {
-                    string save_path = folder + "\\" + (i + 1) + "_" + o.parameters._ListLength + "_X_" +
+                    string save_path = folder + System.IO.Path.DirectorySeparatorChar + (i + 1) + "_" + o.parameters._ListLength + "_X_" +
                                        o.parameters._ListWidth + "_" + CheckedQty[i] + ".dxf";
                     sheets[i].Save(save_path);
                 }
@@ -72,7 +72,7 @@ public class DXF_Writer
                 for (int k = 0; k < snips[i].Count; k++)
                 {
                     string save_path = "";
-                    save_path = folder + "\\" + (id + 1) + "_v" + (k + 1) + "_" + s._length + "_X_" + s._width + "_" +
+                    save_path = folder + System.IO.Path.DirectorySeparatorChar + (id + 1) + "_v" + (k + 1) + "_" + s._length + "_X_" + s._width + "_" +
                                 SnipsQty[i][k] + ".dxf";
                     snips[i][k].Save(save_path);
                 }
@@ -197,7 +197,7 @@ public class DXF_Writer
         Cut_Analizer analizer = new Cut_Analizer(o);
 
         //new type sorting
-        if (_options.Direction == DXF_Direction.HOR)
+        if (_options.Direction == DXF_Direction.HORZ)
         {
             if (_options.SortingAxis == Axis.X)
             {
@@ -677,7 +677,7 @@ public class DXF_Writer
 
                 X1 = X1;
                 X2 = X2;
-                if (_options.Hod == Hod.TB)
+                if (_options.Hod == Obhod.Po_Chas)
                     cutDirection = true;
                 else
                     cutDirection = false;
@@ -691,7 +691,7 @@ public class DXF_Writer
 
                 X1 = X1;
                 X2 = X2;
-                if (_options.Hod == Hod.TB)
+                if (_options.Hod == Obhod.Po_Chas)
                     cutDirection = false;
                 else
                     cutDirection = true;
@@ -709,7 +709,7 @@ public class DXF_Writer
                 X2 = LL - X2;
                 X1_1 = LL - X1_1;
                 X2_1 = LL - X2_1;
-                if (_options.Hod == Hod.TB)
+                if (_options.Hod == Obhod.Po_Chas)
                     cutDirection = false;
                 else
                     cutDirection = true;
@@ -727,7 +727,7 @@ public class DXF_Writer
                 X2 = LL - X2;
                 X1_1 = LL - X1_1;
                 X2_1 = LL - X2_1;
-                if (_options.Hod == Hod.TB)
+                if (_options.Hod == Obhod.Po_Chas)
                     cutDirection = true;
                 else
                     cutDirection = false;

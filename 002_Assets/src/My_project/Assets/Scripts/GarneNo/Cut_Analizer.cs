@@ -3,6 +3,7 @@ using GarneNo.Core.Cut;
 using UnityEngine;
 using GarneNo.Core.Utils;
 using OldModel;
+using CutDirection = GarneNo.Core.Cut.CutDirection;
 
 public class Cut_Analizer
 {
