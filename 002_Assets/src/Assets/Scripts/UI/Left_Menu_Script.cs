@@ -116,15 +116,15 @@ public class Left_Menu_Script : MonoBehaviour
     {
         string lng = AppState.App_LNG;
 
-        AppMenu.text = LNG.GetPhrase(lng, "k_menu");
-        Save.text = LNG.GetPhrase(lng, "k_save");
-        Parameters.text = LNG.GetPhrase(lng, "k_parameters");
-        Parts.text = LNG.GetPhrase(lng, "k_parts");
-        Remnants.text = LNG.GetPhrase(lng, "k_snips");
-        Edging.text = LNG.GetPhrase(lng, "k_edges_grooves");
-        Results.text = LNG.GetPhrase(lng, "k_results");
-        Editor.text = LNG.GetPhrase(lng, "k_editor");
-        Print.text = LNG.GetPhrase(lng, "k_print");
+        AppMenu.text = LNG.GetPhrase("k_menu", lng);
+        Save.text = LNG.GetPhrase("k_save", lng);
+        Parameters.text = LNG.GetPhrase("k_parameters", lng);
+        Parts.text = LNG.GetPhrase("k_parts", lng);
+        Remnants.text = LNG.GetPhrase("k_snips", lng);
+        Edging.text = LNG.GetPhrase("k_edges_grooves", lng);
+        Results.text = LNG.GetPhrase("k_results", lng);
+        Editor.text = LNG.GetPhrase("k_editor", lng);
+        Print.text = LNG.GetPhrase("k_print", lng);
     }
 
     /// <summary>
