@@ -1,0 +1,6 @@
+namespace OldModel
+{
+    public class CutTimeResults
+    {
+    }
+}
