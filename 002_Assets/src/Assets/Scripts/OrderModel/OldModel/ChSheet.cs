@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 
-namespace OldModel
+/// <summary>
+///     Обрезок с деталями и кусками для вывода в PDF
+/// </summary>
+public class ChSheet
 {
-    public class ChSheet
-    {
-        public int ID;
-        public int Qty;
-        public List<ChPart> Parts;
-        public List<ChPart> NSnips;
-    }
+    public int ID;
+    public int Qty;
+    public List<OldModel.ChPart> Parts;
+    public List<OldModel.ChPart> NSnips;
 }
