@@ -1,0 +1,6 @@
+// Namespaces that the scripts import and that nothing else declares (no type of theirs is used).
+namespace Garneno { }
+namespace MasterOfWardrobes { }
+namespace PanelCuttingPack { }
+namespace Dallefen.Database { }
+namespace Plottables { }
