@@ -4,3 +4,4 @@ namespace MasterOfWardrobes { }
 namespace PanelCuttingPack { }
 namespace Dallefen.Database { }
 namespace Plottables { }
+namespace PDF_Print { }
