@@ -254,14 +254,9 @@ public static class Sk_Utils
 
     private static void Get_Edging_Overhang(Order o, Edging_Settings E, out bool OverHang, out int OverHang_U)
     {
-        string value;
+        string value = "";
         OverHang = E != null && E.OverHang && CheckValue(o, E.OverHang_value, out value);
-        OverHang_U = 0;
-        if (OverHang)
-        {
-            CheckValue(o, E.OverHang_value, out value);
-            OverHang_U = GetSize_in_U(value, o.parameters.Units) * (E.OverHang_TwoEnds ? 2 : 1);
-        }
+        OverHang_U = OverHang ? GetSize_in_U(value, o.parameters.Units) * (E.OverHang_TwoEnds ? 2 : 1) : 0;
     }
 
     #endregion
@@ -460,7 +455,7 @@ public static class Sk_Utils
     }
 
     // Ключ раскладки для поиска одинаковых карт
-    private static string GetMapKey(Order o, List<ChPart> Parts, List<ChPart> Snips)
+    private static string GetMapKey(List<ChPart> Parts, List<ChPart> Snips)
     {
         List<string> keys = new List<string>();
         foreach (ChPart p in Parts) keys.Add("P" + p.iD + ":" + p.X + ":" + p.Y + ":" + p.isTurn);
@@ -470,9 +465,9 @@ public static class Sk_Utils
     }
 
     // Добавляет карту; при Check одинаковые карты объединяются (Qty - их количество)
-    private static void AddMap(Order o, bool Check, List<ChPart> Parts, List<ChPart> Snips, List<string> Keys, List<int> Qty, List<List<ChPart>> AllParts, List<List<ChPart>> AllSnips)
+    private static void AddMap(bool Check, List<ChPart> Parts, List<ChPart> Snips, List<string> Keys, List<int> Qty, List<List<ChPart>> AllParts, List<List<ChPart>> AllSnips)
     {
-        string key = GetMapKey(o, Parts, Snips);
+        string key = GetMapKey(Parts, Snips);
         int index = Check ? Keys.IndexOf(key) : -1;
         if (index >= 0)
         {
@@ -497,7 +492,7 @@ public static class Sk_Utils
         for (int list = 1; list <= o.SheetCount; list++)
         {
             GetMap(o, list, -1, out List<ChPart> parts, out List<ChPart> snips);
-            AddMap(o, Check, parts, snips, keys, CheckedQty, CheckedParts, CheckedSnips);
+            AddMap(Check, parts, snips, keys, CheckedQty, CheckedParts, CheckedSnips);
         }
     }
 
@@ -521,7 +516,7 @@ public static class Sk_Utils
             for (int n = 1; n <= o.Snips[id].nCutted; n++)
             {
                 GetMap(o, -id - 2, n, out List<ChPart> p, out List<ChPart> s);
-                AddMap(o, Check, p, s, keys, qty, parts, snips);
+                AddMap(Check, p, s, keys, qty, parts, snips);
             }
             SnipsIDs.Add(id);
             SnipsQty.Add(qty);
