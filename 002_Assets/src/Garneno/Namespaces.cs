@@ -5,3 +5,5 @@ namespace PanelCuttingPack { }
 namespace Dallefen.Database { }
 namespace Plottables { }
 namespace PDF_Print { }
+namespace USheet { }
+namespace TG_Utiles { }

@@ -76,7 +76,7 @@ namespace OldModel_temp
 			this.Alg = this.CutParams.ALG;
 
 			CutDirection cDir = CutDirection.HORZ;
-			if(this.Alg == CutAlgoritm.HEIGHT) {
+			if(this.Alg == CutAlgoritm.LENGTH) {
 				cDir = CutDirection.HORZ;
 			} else if (this.Alg == CutAlgoritm.WIDTH) {
 				cDir = CutDirection.VERT;

@@ -24,7 +24,7 @@ namespace GarneNo.Core
                 {
                     if (Materials.Count == 0)
                     {
-                        Default_Lib lib = new Default_Lib();
+                        Lib.Default_Lib lib = new Lib.Default_Lib();
                         Materials.Add(lib.Get_Default_Material(Units));
                     }
                     active_material = 0;
