@@ -30,7 +30,7 @@ public class AutoCutScript : MonoBehaviour {
     private Text SavePDF;
 
     GlobalParameters GP;
-    CommandRowParameters cRow;
+    CommandRow_Args cRow;
     Dictionary<string, string> lng;
 
     bool cutting_finished;
@@ -48,7 +48,7 @@ public class AutoCutScript : MonoBehaviour {
         Debug.Log("AutoCut instantiate");
     }
 
-    public void StartAuto(CommandRowParameters CommandRow) {
+    public void StartAuto(CommandRow_Args CommandRow) {
 
         Debug.Log("StartAuto");
         Order order = CommandRow.order;
@@ -150,7 +150,7 @@ public class AutoCutScript : MonoBehaviour {
                 pdf_finished = false;
             }
             else {
-                if (cRow._xls) {
+                if (cRow.xls) {
 
                     string filename = Path.GetFileName(cRow.filename);
 
@@ -159,7 +159,7 @@ public class AutoCutScript : MonoBehaviour {
 
                     CutxSaver saver = new CutxSaver();
                     Debug.Log("3o.pdf.PDF_Color" + ord.pdf.PDF_Color.ToString());
-                    if (saver.XLSX_Saver(ord, filename, GP.Lng_, cRow._xls_parts_list, cRow._xls_stock, cRow._xls_edging, cRow._xls_edging, cRow._xls_results, cRow._xls_coords, cRow._xls_parameters, cRow._xls_rests, true)) {
+                    if (saver.XLSX_Saver(ord, filename, GP.Lng_, cRow.xls_parts_list, cRow.xls_stock, cRow.xls_edging, cRow.xls_edging, cRow.xls_results, cRow.xls_coords, cRow.xls_parameters, cRow.xls_rests, true)) {
                         xls_finished = true;
                         cutting_finished = false;
                         SaveXLS.text = "XLSX.................... OK";
@@ -185,7 +185,7 @@ public class AutoCutScript : MonoBehaviour {
 
         if (xls_finished) { //write PDF
 
-            if (cRow._pdf) {
+            if (cRow.pdf) {
                 PDF_Writer wrt = new PDF_Writer();
 
                 string filename = Path.GetFileName(cRow.filename);
@@ -230,7 +230,7 @@ public class AutoCutScript : MonoBehaviour {
         }
 
         if (auto_finished) {
-            if (cRow._auto) {
+            if (cRow.auto) {
                 CloseApp();
             }
             else {

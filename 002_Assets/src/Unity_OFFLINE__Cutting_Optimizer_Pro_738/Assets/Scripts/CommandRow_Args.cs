@@ -25,6 +25,7 @@ public class CommandRow_Args {
        public bool pdf_charts;
        public bool pdf_color;
        public string filename = "";
+       public Order order;
 
        public CommandRow_Args(string[] args, out int errorCode)
        {
