@@ -1,0 +1,54 @@
+// The start of GarneNo PRO: what the Unity player does with the scene, and no more.
+// It builds the scene's objects (no scene file is written: scene-wired fields get the stand-in's
+// blank placeholders), gives each window-prefab field of WindowsManager a prefab carrying its
+// window's script, and runs the player loop until the application quits.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Player
+{
+    // The window prefabs of the scene: WindowsManager's field and the script of its window.
+    static readonly (string Field, Type Script)[] Windows =
+    {
+        ("FileMenu_PAD", typeof(MenuScript)), ("AppOptions_PAD", typeof(AppSettingsScript)),
+        ("FileDialog_PAD", typeof(NewDialogScript)), ("PDF_PAD", typeof(PDF_DialogScript)),
+        ("XLS_Open", typeof(XLS_Open_Script)), ("XLS_Import", typeof(XlsImportScript)),
+        ("Parameters_PAD", typeof(ParametersScript)), ("Snips_PAD", typeof(SnipsWindowScript)),
+        ("Sheets_PAD", typeof(SelectSheetScript)), ("Results_PAD", typeof(ResultWindowScript)),
+        ("Cut_PAD", typeof(CuttingWindowScript)), ("LNG_PAD", typeof(LNG_WindowScript)),
+        ("Del_PAD", typeof(DeleteWindowScript)), ("Warning_PAD", typeof(WarningScript)),
+        ("Select_PAD", typeof(SelectWindowScript)), ("Units_PAD", typeof(UnitsScript)),
+        ("Device_PAD", typeof(DeviceScript)), ("NewFolder_PAD", typeof(NewFolderScript)),
+        ("MyApps_Window", typeof(MyPromoScript)), ("Exit_PAD", typeof(ExitWindowScript)),
+        ("Update_PAD", typeof(UpdateWindowScript)), ("Print_PAD", typeof(Print_Script)),
+        ("Parts_PAD_LAND", typeof(PartsWindowScript)), ("Edging_PAD_LAND", typeof(EdgingWindowScript)),
+        ("Editor_PAD_LAND", typeof(EditorWindowScript)), ("StartWindow", typeof(StartWindowScript)),
+        ("ResultsStartWindow", typeof(ResultsStartScript)),
+    };
+
+    public static int Main(string[] args)
+    {
+        PlayerLoop.LoadScene(BuildScene);
+        return PlayerLoop.Run();
+    }
+
+    public static void BuildScene()
+    {
+        GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
+        foreach (string name in new[] { "Fon", "LeftMenu", "KeyBoard", "Debug_Window" })
+            new GameObject(name, typeof(RectTransform), typeof(Image)).transform.SetParent(canvas.transform, false);
+        foreach (string name in new[] { "Vers", "ActiveFileNameText", "StatusString" })
+            new GameObject(name, typeof(RectTransform), typeof(Text)).transform.SetParent(canvas.transform, false);
+        new GameObject("SC_Lib", typeof(Default_Values));
+
+        GameObject gi = new GameObject("GI", typeof(GlobalParameters), typeof(IOScript), typeof(AutoSaveScript),
+            typeof(SpritesLib), typeof(KeyboardScript), typeof(WindowsManager), typeof(StartApp_Script));
+        WindowsManager wm = gi.GetComponent<WindowsManager>();
+        foreach (var w in Windows)
+            typeof(WindowsManager).GetField(w.Field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(wm, PlayerLoop.Prefab(w.Field, typeof(RectTransform), w.Script));
+        wm.AutoCutPrefab = PlayerLoop.Prefab("AutoCut", typeof(RectTransform), typeof(AutoCutScript), typeof(CutWindowScript));
+    }
+}
