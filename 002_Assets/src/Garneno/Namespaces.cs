@@ -4,3 +4,6 @@ namespace MasterOfWardrobes { }
 namespace PanelCuttingPack { }
 namespace Dallefen.Database { }
 namespace Plottables { }
+namespace PDF_Print { }
+namespace USheet { }
+namespace TG_Utiles { }
