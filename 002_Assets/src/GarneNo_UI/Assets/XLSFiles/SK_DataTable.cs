@@ -4,9 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 
-public enum TableDataType : int {Parts, XLSX}
 
-public enum DirectionToMouse { in_Container, Up, Right_and_Up, Right, Right_and_Down, Down, Left_and_Down, Left, Left_and_Up }
 public class SK_DataTable : MonoBehaviour
 {
     public int RowHeight { get { return (int)Item.GetComponent<RectTransform>().sizeDelta.y;} }
