@@ -69,6 +69,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, object> _prefs;
+        static object _lock = new object();
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
         static Dictionary<string, object> Prefs
         {
@@ -86,9 +87,9 @@ namespace UnityEngine
         }
         static T Get<T>(string key, T defaultValue)
         {
-            lock (FilePath) { object v; return Prefs.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
+            lock (_lock) { object v; return Prefs.TryGetValue(key, out v) && v is T ? (T)v : defaultValue; }
         }
-        static void Set(string key, object value) { lock (FilePath) { Prefs[key] = value; Save(); } }
+        static void Set(string key, object value) { lock (_lock) { Prefs[key] = value; Save(); } }
 
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0) { return Get(key, defaultValue); }
@@ -96,10 +97,10 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
-        public static bool HasKey(string key) { lock (FilePath) return Prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { lock (FilePath) { Prefs.Remove(key); Save(); } }
-        public static void DeleteAll() { lock (FilePath) { Prefs.Clear(); Save(); } }
-        public static void Save() { lock (FilePath) File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs, Formatting.Indented)); }
+        public static bool HasKey(string key) { lock (_lock) return Prefs.ContainsKey(key); }
+        public static void DeleteKey(string key) { lock (_lock) { Prefs.Remove(key); Save(); } }
+        public static void DeleteAll() { lock (_lock) { Prefs.Clear(); Save(); } }
+        public static void Save() { lock (_lock) File.WriteAllText(FilePath, JsonConvert.SerializeObject(Prefs, Formatting.Indented)); }
     }
 
     public static class Debug

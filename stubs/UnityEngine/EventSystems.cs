@@ -15,6 +15,7 @@ namespace UnityEngine.EventSystems
             set { _current = value; }
         }
         public GameObject currentSelectedGameObject { get; private set; }
+        void OnEnable() { if (_current == null) _current = this; }
         public void SetSelectedGameObject(GameObject selected)
         {
             if (selected == currentSelectedGameObject) return;

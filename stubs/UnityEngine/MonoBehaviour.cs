@@ -80,11 +80,11 @@ namespace UnityEngine
         {
             if (_done) return false;
             if (_wait is WaitForEndOfFrame) return endOfFrame;
-            if (endOfFrame) return false;
+            if (endOfFrame || Time.frameCount <= _frame) return false;
             if (_wait is WaitForSeconds) return Time.time >= _until;
             if (_wait is Coroutine) return ((Coroutine)_wait)._done;
             if (_wait is AsyncOperation) return ((AsyncOperation)_wait).isDone;
-            return Time.frameCount > _frame;
+            return true;
         }
 
         internal void Resume()
@@ -140,7 +140,8 @@ namespace UnityEngine
             {
                 foreach (Transform child in go.transform) Destroy(child.gameObject, true);
                 go._active = false;
-                foreach (Component c in go._components.ToArray()) Destroy(c, true);
+                foreach (Component c in go._components.ToArray()) if (!(c is Transform)) Destroy(c, true);
+                go.transform._destroyed = true;
                 go.transform.SetParent(null);
                 go._destroyed = true;
                 Objects.Remove(go);
@@ -151,20 +152,28 @@ namespace UnityEngine
             if (comp != null)
             {
                 MonoBehaviour mb = comp as MonoBehaviour;
-                comp._destroyed = true;
                 if (mb != null && mb._onEnabled) { mb._onEnabled = false; mb.Call("OnDisable"); }
                 if (mb != null) mb.StopAllCoroutines();
                 if (mb != null && mb._awoken) mb.Call("OnDestroy");
+                comp._destroyed = true;
                 comp.gameObject._components.Remove(comp);
                 return;
             }
             obj._destroyed = true;
         }
 
+        // The fields Unity's serializer keeps: these are copied by Instantiate and wired for a placeholder.
         static bool Serialized(FieldInfo f)
         {
-            if (f.IsStatic || f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(Events.UnityEventBase).IsAssignableFrom(f.FieldType)) return false;
+            if (f.IsStatic || f.IsNotSerialized || f.IsInitOnly || !Serializable(f.FieldType)) return false;
             return f.DeclaringType.Assembly == typeof(Object).Assembly || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+        }
+        static bool Serializable(Type t)
+        {
+            if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
+            if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
+            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
+                || (t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly);
         }
         static IEnumerable<FieldInfo> Fields(Type type)
         {
@@ -245,7 +254,8 @@ namespace UnityEngine
                 object v = f.GetValue(mb);
                 Type t = f.FieldType;
                 if (v is Object ? (Object)v != null : v != null) continue;
-                if (t.IsArray) f.SetValue(mb, Array.CreateInstance(t.GetElementType(), 0));
+                if (t == typeof(string)) f.SetValue(mb, "");
+                else if (t.IsArray) f.SetValue(mb, Array.CreateInstance(t.GetElementType(), 0));
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(mb, Activator.CreateInstance(t));
                 else if (t == typeof(Sprite)) f.SetValue(mb, Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero));
                 else if (t == typeof(Texture2D)) f.SetValue(mb, new Texture2D(1, 1));
@@ -261,6 +271,7 @@ namespace UnityEngine
                     Object[] found = FindObjects(t).ToArray();
                     if (found.Length == 1) f.SetValue(mb, found[0]);
                 }
+                else if (!typeof(Object).IsAssignableFrom(t) && t.IsClass && t.GetConstructor(Type.EmptyTypes) != null) f.SetValue(mb, Activator.CreateInstance(t));
             }
         }
 
@@ -286,7 +297,8 @@ namespace UnityEngine
         }
         static void Each(MonoBehaviour[] all, string method)
         {
-            foreach (MonoBehaviour mb in all) if (mb._started && mb.isActiveAndEnabled && !mb._destroyed) mb.Call(method);
+            foreach (MonoBehaviour mb in all)
+                if (mb._started && mb.isActiveAndEnabled && !mb._destroyed && mb.GetType().Assembly != typeof(Object).Assembly) mb.Call(method);
         }
         static void RunCoroutines(bool endOfFrame)
         {

@@ -49,7 +49,12 @@ namespace UnityEngine.Networking
         {
             UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
             result = Result.InProgress;
-            Task.Run(() => { Send(); op._isDone = true; });
+            Task.Run(() =>
+            {
+                try { Send(); }
+                catch (Exception e) { Fail(Result.ConnectionError, e.Message); }
+                op._isDone = true;
+            });
             return op;
         }
 
@@ -70,7 +75,10 @@ namespace UnityEngine.Networking
                     if (h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) request.ContentType = h.Value;
                     else request.Headers[h.Key] = h.Value;
                 if (uploadHandler != null && uploadHandler.data != null)
+                {
+                    request.ContentLength = uploadHandler.data.Length;
                     using (Stream s = request.GetRequestStream()) s.Write(uploadHandler.data, 0, uploadHandler.data.Length);
+                }
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse()) Receive(response);
                 result = Result.Success;
             }
@@ -78,8 +86,11 @@ namespace UnityEngine.Networking
             {
                 HttpWebResponse response = e.Response as HttpWebResponse;
                 if (response == null) { Fail(Result.ConnectionError, "Cannot connect to destination host"); return; }
-                using (response) Receive(response);
-                Fail(Result.ProtocolError, "HTTP/1.1 " + (int)response.StatusCode + " " + response.StatusDescription);
+                using (response)
+                {
+                    Receive(response);
+                    Fail(Result.ProtocolError, "HTTP/1.1 " + (int)response.StatusCode + " " + response.StatusDescription);
+                }
             }
         }
         void Receive(HttpWebResponse response)

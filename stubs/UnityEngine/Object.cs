@@ -53,13 +53,12 @@ namespace UnityEngine
             foreach (Type t in components) AddComponent(t);
         }
 
-        internal void Attach(Component c) { c._gameObject = this; c.name = name; _components.Add(c); }
+        internal void Attach(Component c) { c._gameObject = this; _components.Add(c); }
 
         public Transform transform { get { return _transform; } }
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _active; } }
         public bool activeInHierarchy { get { return _active && !_destroyed && (_transform.parent == null ? !_prefab : _transform.parent.gameObject.activeInHierarchy); } }
-        public override string name { get { return base.name; } set { base.name = value; if (_components != null) foreach (Component c in _components) c.name = value; } }
 
         public void SetActive(bool value)
         {
