@@ -30,11 +30,19 @@ public static class Player
 
     public static int Main(string[] args)
     {
-        PlayerLoop.LoadScene(BuildScene);
+        Load();
         return PlayerLoop.Run();
     }
 
-    public static void BuildScene()
+    public static void Load()
+    {
+        PlayerLoop.LoadScene(BuildScene);
+        // What the scene leaves empty: WindowsManager's selection is set at run time.
+        WindowsManager wm = GameObject.Find("GI").GetComponent<WindowsManager>();
+        wm.SelectedEditText = wm.SelectedInputField = wm.SelectedCheckBox = null;
+    }
+
+    static void BuildScene()
     {
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
         foreach (string name in new[] { "Fon", "LeftMenu", "KeyBoard", "Debug_Window" })
