@@ -161,7 +161,7 @@ public class WindowsManager : MonoBehaviour
 
     }
 
-    public string[] Sets_State_Strings = new string[14];
+    public string[] Sets_State_Strings = new string[16];
     public bool[] Sets_State_Toggle = new bool[8];
 
     public bool Sets_SheetsWindowON;
