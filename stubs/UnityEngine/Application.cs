@@ -37,7 +37,7 @@ namespace UnityEngine
 
         public static string productName { get { return Setting("UNITY_PRODUCT_NAME", "GarneNo PRO"); } }
         public static string companyName { get { return Setting("UNITY_COMPANY_NAME", "GarneNo"); } }
-        public static string version { get { return Setting("UNITY_APP_VERSION", "1.0"); } }
+        public static string version { get { return Setting("UNITY_APP_VERSION", "1.0.0"); } }
         public static string dataPath { get { return Setting("UNITY_DATA_PATH", Path.Combine(Home, ".local", "share", companyName, productName, "Data")); } }
         public static string streamingAssetsPath { get { return Setting("UNITY_STREAMING_ASSETS_PATH", Path.Combine(dataPath, "StreamingAssets")); } }
         public static string persistentDataPath
@@ -106,7 +106,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine(message); }
         public static void LogError(object message) { Console.Error.WriteLine(message); }
         public static void LogException(Exception exception) { Console.Error.WriteLine(exception); }
     }

@@ -39,7 +39,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler;
         public Result result { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public static UnityWebRequest Get(string url) { return new UnityWebRequest(url, "GET") { downloadHandler = new DownloadHandlerBuffer() }; }
@@ -95,7 +94,6 @@ namespace UnityEngine.Networking
         }
         void Receive(HttpWebResponse response)
         {
-            responseCode = (long)response.StatusCode;
             using (MemoryStream ms = new MemoryStream())
             {
                 response.GetResponseStream().CopyTo(ms);

@@ -85,7 +85,7 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return _components.Where(c => !c._destroyed).OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { T c = GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); return c == null ? Placeholder<T>() : c; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -105,8 +105,9 @@ namespace UnityEngine
                 T c = t.gameObject.GetComponents<T>().FirstOrDefault();
                 if (c != null && t.gameObject.activeInHierarchy) return c;
             }
-            return default(T);
+            return Placeholder<T>();
         }
+        T Placeholder<T>() { return _placeholder && typeof(T).Assembly == typeof(Object).Assembly ? GetComponent<T>() : default(T); }
 
         public static GameObject Find(string name)
         {
@@ -128,7 +129,6 @@ namespace UnityEngine
         [NonSerialized] internal GameObject _gameObject;
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public override string name { get { return _gameObject == null ? base.name : _gameObject.name; } set { if (_gameObject == null) base.name = value; else _gameObject.name = value; } }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
@@ -154,7 +154,6 @@ namespace UnityEngine
 
         public Transform parent { get { return _parent; } set { SetParent(value); } }
         public int childCount { get { return _children.Count; } }
-        public Transform root { get { return _parent == null ? this : _parent.root; } }
         public Vector3 position
         {
             get { return _parent == null ? localPosition : _parent.position + localPosition; }
@@ -172,7 +171,16 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
             Scene.Refresh(gameObject);
         }
-        public Transform GetChild(int index) { return _children[index]; }
+        public Transform GetChild(int index)
+        {
+            while (gameObject._placeholder && index >= _children.Count)
+            {
+                GameObject child = new GameObject("Child" + _children.Count);
+                child._placeholder = true;
+                child.transform.SetParent(this, false);
+            }
+            return _children[index];
+        }
         public Transform Find(string n)
         {
             Transform t = this;
@@ -183,8 +191,7 @@ namespace UnityEngine
             }
             return t;
         }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
+        void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
             _parent._children.Remove(this);
@@ -198,7 +205,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public enum Edge { Left, Right, Top, Bottom }
-        public enum Axis { Horizontal, Vertical }
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition, sizeDelta = new Vector2(100, 100);
 
@@ -220,13 +226,6 @@ namespace UnityEngine
         {
             get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
             set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 s = sizeDelta;
-            s[i] = size - ParentSize[i] * (anchorMax[i] - anchorMin[i]);
-            sizeDelta = s;
         }
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
         {
@@ -257,6 +256,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }
