@@ -121,7 +121,7 @@ namespace UnityEngine
         internal static IEnumerable<Object> FindObjects(Type type)
         {
             if (type == typeof(GameObject)) return Objects.Where(go => go.activeInHierarchy).ToArray();
-            return Components(true).Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)).ToArray();
+            return Components(true).Where(type.IsInstanceOfType).ToArray();
         }
 
         internal static void Refresh(GameObject go)

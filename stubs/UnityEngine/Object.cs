@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -109,19 +108,7 @@ namespace UnityEngine
         }
         T Placeholder<T>() { return _placeholder && typeof(T).Assembly == typeof(Object).Assembly ? GetComponent<T>() : default(T); }
 
-        public static GameObject Find(string name)
-        {
-            string[] path = name.Split('/');
-            foreach (GameObject go in Scene.Objects.ToArray())
-            {
-                if (!go.activeInHierarchy || go.name != path[path.Length - 1]) continue;
-                Transform t = go._transform;
-                int i = path.Length - 2;
-                while (i >= 0 && t.parent != null && t.parent.name == path[i]) { t = t.parent; i--; }
-                if (i < 0 && (path[0] != "" || t.parent == null)) return go;
-            }
-            return null;
-        }
+        public static GameObject Find(string name) { return Scene.Objects.ToArray().FirstOrDefault(go => go.name == name && go.activeInHierarchy); }
     }
 
     public class Component : Object
@@ -132,9 +119,7 @@ namespace UnityEngine
         public override string name { get { return _gameObject == null ? base.name : _gameObject.name; } set { if (_gameObject == null) base.name = value; else _gameObject.name = value; } }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
     }
 
