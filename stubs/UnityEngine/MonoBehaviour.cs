@@ -188,13 +188,17 @@ namespace UnityEngine
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             bool loading = Loading;
             Loading = true;
-            GameObject copy = CloneTree(source, map);
-            copy.name = source.name + "(Clone)";
-            foreach (KeyValuePair<Object, Object> pair in map.ToArray())
-                if (pair.Key is Component)
-                    foreach (FieldInfo f in Fields(pair.Key.GetType())) f.SetValue(pair.Value, CloneValue(f.GetValue(pair.Key), map));
-            if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
-            Loading = loading;
+            GameObject copy;
+            try
+            {
+                copy = CloneTree(source, map);
+                copy.name = source.name + "(Clone)";
+                foreach (KeyValuePair<Object, Object> pair in map.ToArray())
+                    if (pair.Key is Component)
+                        foreach (FieldInfo f in Fields(pair.Key.GetType())) f.SetValue(pair.Value, CloneValue(f.GetValue(pair.Key), map));
+                if (parent != null) copy.transform.SetParent(parent, worldPositionStays);
+            }
+            finally { Loading = loading; }
             Refresh(copy);
             return map[original];
         }
@@ -247,10 +251,9 @@ namespace UnityEngine
         internal static void Wire(MonoBehaviour mb)
         {
             if (!mb.gameObject._placeholder) return;
-            bool stub = mb.GetType().Assembly == typeof(Object).Assembly;
             foreach (FieldInfo f in Fields(mb.GetType()))
             {
-                if (stub && !f.IsDefined(typeof(PlaceholderAttribute), false)) continue;
+                if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(PlaceholderAttribute), false)) continue;
                 object v = f.GetValue(mb);
                 Type t = f.FieldType;
                 if (v is Object ? (Object)v != null : v != null) continue;

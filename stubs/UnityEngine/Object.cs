@@ -125,7 +125,7 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        [NonSerialized] bool _enabled = true;
+        bool _enabled = true;
         public bool enabled { get { return _enabled; } set { if (_enabled == value) return; _enabled = value; Scene.Refresh(gameObject); } }
         public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
