@@ -53,6 +53,7 @@ public static class Player
 
         GameObject gi = new GameObject("GI", typeof(GlobalParameters), typeof(IOScript), typeof(AutoSaveScript),
             typeof(SpritesLib), typeof(KeyboardScript), typeof(WindowsManager), typeof(StartApp_Script));
+        new GameObject("MSF", typeof(MSF)).GetComponent<MSF>().TrialPrefab = PlayerLoop.Prefab("Trial_PAD", typeof(RectTransform), typeof(TestMode_Script));
         WindowsManager wm = gi.GetComponent<WindowsManager>();
         foreach (var w in Windows)
             typeof(WindowsManager).GetField(w.Field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)

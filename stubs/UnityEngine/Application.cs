@@ -68,7 +68,7 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static Dictionary<string, object> _prefs;
+        internal static Dictionary<string, object> _prefs;
         static object _lock = new object();
         static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
         static Dictionary<string, object> Prefs

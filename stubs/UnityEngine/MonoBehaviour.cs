@@ -312,8 +312,11 @@ namespace UnityEngine
 
     public static class PlayerLoop
     {
+        // A new start of the player: no quit asked, the settings read again.
         public static void LoadScene(Action build)
         {
+            Application._quitCode = null;
+            PlayerPrefs._prefs = null;
             Scene.Loading = true;
             try { build(); }
             finally { Scene.Loading = false; }
