@@ -11,6 +11,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         [NonSerialized] internal bool _awoken, _onEnabled, _started;
+        [NonSerialized] internal string[] _leftEmpty = new string[0];
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -214,6 +215,7 @@ namespace UnityEngine
                 if (!(c is Transform) && !c._destroyed)
                 {
                     Component cc = (Component)Activator.CreateInstance(c.GetType(), true);
+                    if (c is MonoBehaviour) ((MonoBehaviour)cc)._leftEmpty = ((MonoBehaviour)c)._leftEmpty;
                     copy.Attach(cc);
                     map[c] = cc;
                 }
@@ -254,6 +256,7 @@ namespace UnityEngine
             foreach (FieldInfo f in Fields(mb.GetType()))
             {
                 if (f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsDefined(typeof(PlaceholderAttribute), false)) continue;
+                if (mb._leftEmpty.Contains(f.Name)) continue;
                 object v = f.GetValue(mb);
                 Type t = f.FieldType;
                 if (v is Object ? (Object)v != null : v != null) continue;
@@ -333,6 +336,9 @@ namespace UnityEngine
             Scene.Loading = loading;
             return go;
         }
+
+        // Fields of a script on a placeholder that its prefab leaves empty (set at run time): no blank is wired to them.
+        public static void LeaveEmpty(MonoBehaviour script, params string[] fields) { script._leftEmpty = fields; }
 
         public static bool Step()
         {

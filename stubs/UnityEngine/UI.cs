@@ -101,8 +101,10 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
         string _text = "";
+        Text _textComponent; // shows the text; a placeholder shows it on its own or its child's Text
         [NonSerialized] bool _focused;
 
+        void Awake() { if (_textComponent == null && gameObject._placeholder) _textComponent = GetComponentInChildren<Text>(); }
         public string text
         {
             get { return _text; }
@@ -111,6 +113,7 @@ namespace UnityEngine.UI
                 value = value ?? "";
                 if (_text == value) return;
                 _text = value;
+                if (_textComponent != null) _textComponent.text = value;
                 onValueChanged.Invoke(value);
             }
         }
