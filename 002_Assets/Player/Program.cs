@@ -89,6 +89,8 @@ public static class Player
                 Set(window.GetComponent<MonoBehaviour>(), name, toggle);
             }
         }
+        // The start window opens the language window.
+        Set(((GameObject)Get(wm, "StartWindow")).GetComponent<StartWindowScript>(), "LNG_Window", Get(wm, "LNG_PAD"));
         // The tables: their rows (toggles and name field tell the table which row is selected), the active row set at run time.
         Type[] rowToggle = { typeof(Toggle), typeof(ToggleSelectScript) };
         PartsWindowScript parts = ((GameObject)Get(wm, "Parts_PAD_LAND")).GetComponent<PartsWindowScript>();
