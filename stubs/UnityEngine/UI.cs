@@ -94,7 +94,7 @@ namespace UnityEngine.UI
         internal void NotifyToggleOn(Toggle toggle) { foreach (Toggle t in Toggles) if (t != toggle) t.isOn = false; }
     }
 
-    public class InputField : Selectable, ISubmitHandler
+    public class InputField : Selectable, ISubmitHandler, ISelectHandler, IDeselectHandler
     {
         public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
@@ -118,7 +118,14 @@ namespace UnityEngine.UI
             }
         }
         public bool isFocused { get { return _focused; } }
-        public void ActivateInputField() { if (isActiveAndEnabled && interactable) _focused = true; }
+        public void ActivateInputField()
+        {
+            if (!isActiveAndEnabled || !interactable) return;
+            _focused = true;
+            EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+        public void OnSelect(BaseEventData eventData) { ActivateInputField(); }
+        public void OnDeselect(BaseEventData eventData) { DeactivateInputField(); }
         public void DeactivateInputField()
         {
             if (!_focused) return;
