@@ -80,39 +80,39 @@ public static class Player
 
         foreach (var g in Groups)
         {
-            GameObject window = (GameObject)Get(wm, g.Field);
-            ToggleGroup group = Child(window, "ToggleGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+            ToggleGroup group = Child((GameObject)Get(wm, g.Field), "ToggleGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
             foreach (string name in g.Toggles.Split(' '))
             {
                 Toggle toggle = Child(group.gameObject, name, typeof(Toggle)).GetComponent<Toggle>();
                 toggle.group = group;
-                Set(window.GetComponent<MonoBehaviour>(), name, toggle);
+                Set(Script(wm, g.Field), name, toggle);
             }
         }
-        // The start window opens the language window.
-        Set(((GameObject)Get(wm, "StartWindow")).GetComponent<StartWindowScript>(), "LNG_Window", Get(wm, "LNG_PAD"));
-        // The tables: their rows (toggles and name field tell the table which row is selected), the active row set at run time.
-        Type[] rowToggle = { typeof(Toggle), typeof(ToggleSelectScript) };
-        PartsWindowScript parts = ((GameObject)Get(wm, "Parts_PAD_LAND")).GetComponent<PartsWindowScript>();
-        Set(parts, "RowPrefab", Row("PartsRow", typeof(PartsRow_Script), ("Turn", rowToggle), ("AP", rowToggle), ("Name", new[] { typeof(InputField), typeof(InputFieldClickScript) })));
-        PlayerLoop.LeaveEmpty(parts, "ActiveRow");
-        SnipsWindowScript snips = ((GameObject)Get(wm, "Snips_PAD")).GetComponent<SnipsWindowScript>();
-        Set(snips, "RowPrefab", Row("SnipsRow", null, ("_NCellTextS", new[] { typeof(Text) }), ("_LengthCellTextS", new[] { typeof(Text) }),
-            ("_WidthCellTextS", new[] { typeof(Text) }), ("_AmountCellTextS", new[] { typeof(Text) }), ("_OffcutCell", rowToggle)));
-        PlayerLoop.LeaveEmpty(snips, "ActiveRow");
+        // Inner prefabs: the start window's language window, the parameters window's stock sheets window, the tables' rows
+        // (their toggles and name field tell the table which row is selected; the active row is set at run time).
+        Type[] text = { typeof(Text) }, rowToggle = { typeof(Toggle), typeof(ToggleSelectScript) };
+        Set(Script(wm, "StartWindow"), "LNG_Window", Get(wm, "LNG_PAD"));
+        Set(Script(wm, "Parameters_PAD"), "SelectSheetPrefab", Get(wm, "Sheets_PAD"));
+        Set(Script(wm, "Sheets_PAD"), "RowPrefab", Row("SheetRow", typeof(Toggle), ("_SSRLengthText", text), ("_SSRWidthText", text)));
+        Set(Script(wm, "Parts_PAD_LAND"), "RowPrefab", Row("PartsRow", typeof(PartsRow_Script),
+            ("Turn", rowToggle), ("AP", rowToggle), ("Name", new[] { typeof(InputField), typeof(InputFieldClickScript) })));
+        Set(Script(wm, "Snips_PAD"), "RowPrefab", Row("SnipsRow", null, ("_NCellTextS", text), ("_LengthCellTextS", text),
+            ("_WidthCellTextS", text), ("_AmountCellTextS", text), ("_OffcutCell", rowToggle)));
+        PlayerLoop.LeaveEmpty(Script(wm, "Parts_PAD_LAND"), "ActiveRow");
+        PlayerLoop.LeaveEmpty(Script(wm, "Snips_PAD"), "ActiveRow");
     }
 
-    // A row prefab (the tables' 30 high rows) with its named children; the script's fields of those names get them.
-    static GameObject Row(string name, Type script, params (string Name, Type[] Components)[] children)
+    // A row prefab (the tables' 30 high rows) with its named children; its component's fields of those names get them.
+    static GameObject Row(string name, Type component, params (string Name, Type[] Components)[] children)
     {
         GameObject row = PlayerLoop.Prefab(name, typeof(RectTransform), typeof(Image));
-        if (script != null) row.AddComponent(script);
+        if (component != null) row.AddComponent(component);
         row.GetComponent<RectTransform>().sizeDelta = new Vector2(650, 30);
         foreach (var c in children)
         {
             GameObject child = Child(row, c.Name, c.Components);
-            FieldInfo field = script?.GetField(c.Name);
-            if (field != null) field.SetValue(row.GetComponent(script), child.GetComponent(field.FieldType));
+            FieldInfo field = component?.GetField(c.Name);
+            if (field != null) field.SetValue(row.GetComponent(component), child.GetComponent(field.FieldType));
         }
         return row;
     }
@@ -125,6 +125,7 @@ public static class Player
     }
 
     const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+    static MonoBehaviour Script(WindowsManager wm, string window) { return ((GameObject)Get(wm, window)).GetComponent<MonoBehaviour>(); }
     static object Get(object o, string field) { return o.GetType().GetField(field, Fields).GetValue(o); }
     static void Set(object o, string field, object value) { o.GetType().GetField(field, Fields).SetValue(o, value); }
 }
