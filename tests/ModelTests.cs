@@ -54,8 +54,8 @@ public class ModelTests
     public void GetResultsOrder_FiguresOfPlacedOrder()
     {
         Order o = Orders.Make("1000", "500", "0", "0", ("500", "500", 2, false));
-        o.Parts[0].Coords.Add(new Coord(0, 0, 0, 0, true));
-        o.Parts[0].Coords.Add(new Coord(0, 0, 5000, 0, true));
+        o.Parts[0].Coords[0] = new Coord(0, 0, 0, 0, true);
+        o.Parts[0].Coords[1] = new Coord(0, 0, 5000, 0, true);
         o.SheetCount = 1;
         Sk_Utils.GetResultsOrder(o);
         Assert.Equal(2, o.PartsCount);

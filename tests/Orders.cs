@@ -23,6 +23,7 @@ static class Orders
         p.Length_U = Sk_Utils.GetSize_in_U(length, o.parameters.Units);
         p.Width_U = Sk_Utils.GetSize_in_U(width, o.parameters.Units);
         p.Sq_U = (long)p.Length_U * p.Width_U;
+        for (int i = 0; i < qty; i++) p.Coords.Add(new Coord(0, 0, -1, -1, false));
         o.Parts.Add(p);
         return p;
     }

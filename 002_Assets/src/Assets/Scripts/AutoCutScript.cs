@@ -155,7 +155,7 @@ public class AutoCutScript : MonoBehaviour {
                     string filename = Path.GetFileName(cRow.filename);
 
                     string path = Path.GetDirectoryName(cRow.filename);
-                    filename = Path.Combine(path, filename);
+                    filename = Path.Combine(path, Path.ChangeExtension(filename, "xlsx"));
 
                     CutxSaver saver = new CutxSaver();
                     Debug.Log("3o.pdf.PDF_Color" + ord.pdf.PDF_Color.ToString());

@@ -80,7 +80,26 @@ public class StartApp_Script : MonoBehaviour
             }
         }
 
+        CheckAutoCommandRow();
         AppStarted = true;
+    }
+    // Раскрой через CMD: <файл> -auto [-xls...] [-pdf...], выход с кодом Constants
+    void CheckAutoCommandRow()
+    {
+        string[] args = Environment.GetCommandLineArgs();
+        if (Array.IndexOf(args, "-auto") < 0) return;
+        int errorCode;
+        CommandRow_Args cRow = new CommandRow_Args(args, out errorCode);
+        bool right = false;
+        string errorString;
+        if (errorCode == Constants.NO_ERRORS) cRow.order = IO.readFile(cRow.filename, out right, out errorString);
+        if (errorCode == Constants.NO_ERRORS && !right) errorCode = Constants.ERROR_ON_READING_FILE;
+        if (errorCode != Constants.NO_ERRORS)
+        {
+            Application.Quit(errorCode);
+            return;
+        }
+        Instantiate(WM.AutoCutPrefab).GetComponent<AutoCutScript>().StartAuto(cRow);
     }
     int StartSession()
     {

@@ -109,6 +109,9 @@ public class CommandRow_Args {
                            break;
                    }
                }
+               // -xls без разделов - весь отчет
+               if (xls && !(xls_parameters || xls_parts_list || xls_stock || xls_coords || xls_edging || xls_rests || xls_results))
+                   xls_parameters = xls_parts_list = xls_stock = xls_coords = xls_edging = xls_rests = xls_results = true;
            }
            else errorCode = 1;
        }
