@@ -85,7 +85,7 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return _components.Where(c => !c._destroyed).OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { T c = GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); return c == null ? Placeholder<T>() : c; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -105,8 +105,10 @@ namespace UnityEngine
                 T c = t.gameObject.GetComponents<T>().FirstOrDefault();
                 if (c != null && t.gameObject.activeInHierarchy) return c;
             }
-            return default(T);
+            return Placeholder<T>();
         }
+        // an engine component looked for around a placeholder that the scene would have wired: added to it
+        T Placeholder<T>() { return _placeholder && typeof(T).Assembly == typeof(Object).Assembly ? GetComponent<T>() : default(T); }
 
         public static GameObject Find(string name)
         {
