@@ -85,7 +85,7 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return _components.Where(c => !c._destroyed).OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { T c = GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); return c == null ? Placeholder<T>() : c; }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { T c = GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); return c == null ? Placeholder<T>(true) : c; }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();
@@ -105,10 +105,10 @@ namespace UnityEngine
                 T c = t.gameObject.GetComponents<T>().FirstOrDefault();
                 if (c != null && t.gameObject.activeInHierarchy) return c;
             }
-            return Placeholder<T>();
+            return Placeholder<T>(false);
         }
-        // an engine component looked for around a placeholder that the scene would have wired: added to it
-        T Placeholder<T>() { return _placeholder && typeof(T).Assembly == typeof(Object).Assembly ? GetComponent<T>() : default(T); }
+        // a component looked for around a placeholder that the scene would have wired (in a parent: an engine one only): added to it
+        T Placeholder<T>(bool any) { return _placeholder && (any || typeof(T).Assembly == typeof(Object).Assembly) ? GetComponent<T>() : default(T); }
 
         public static GameObject Find(string name)
         {
