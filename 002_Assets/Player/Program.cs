@@ -30,11 +30,19 @@ public static class Player
 
     public static int Main(string[] args)
     {
-        PlayerLoop.LoadScene(BuildScene);
+        Load();
         return PlayerLoop.Run();
     }
 
-    public static void BuildScene()
+    public static void Load()
+    {
+        PlayerLoop.LoadScene(BuildScene);
+        // What the scene leaves empty: WindowsManager's selection is set at run time.
+        WindowsManager wm = GameObject.Find("GI").GetComponent<WindowsManager>();
+        wm.SelectedEditText = wm.SelectedInputField = wm.SelectedCheckBox = null;
+    }
+
+    static void BuildScene()
     {
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas), typeof(CanvasScaler));
         foreach (string name in new[] { "Fon", "LeftMenu", "KeyBoard", "Debug_Window" })
@@ -45,6 +53,7 @@ public static class Player
 
         GameObject gi = new GameObject("GI", typeof(GlobalParameters), typeof(IOScript), typeof(AutoSaveScript),
             typeof(SpritesLib), typeof(KeyboardScript), typeof(WindowsManager), typeof(StartApp_Script));
+        new GameObject("MSF", typeof(MSF)).GetComponent<MSF>().TrialPrefab = PlayerLoop.Prefab("Trial_PAD", typeof(RectTransform), typeof(TestMode_Script));
         WindowsManager wm = gi.GetComponent<WindowsManager>();
         foreach (var w in Windows)
             typeof(WindowsManager).GetField(w.Field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -110,19 +109,7 @@ namespace UnityEngine
         // a component looked for around a placeholder that the scene would have wired (in a parent: an engine one only): added to it
         T Placeholder<T>(bool any) { return _placeholder && (any || typeof(T).Assembly == typeof(Object).Assembly) ? GetComponent<T>() : default(T); }
 
-        public static GameObject Find(string name)
-        {
-            string[] path = name.Split('/');
-            foreach (GameObject go in Scene.Objects.ToArray())
-            {
-                if (!go.activeInHierarchy || go.name != path[path.Length - 1]) continue;
-                Transform t = go._transform;
-                int i = path.Length - 2;
-                while (i >= 0 && t.parent != null && t.parent.name == path[i]) { t = t.parent; i--; }
-                if (i < 0 && (path[0] != "" || t.parent == null)) return go;
-            }
-            return null;
-        }
+        public static GameObject Find(string name) { return Scene.Objects.ToArray().FirstOrDefault(go => go.name == name && go.activeInHierarchy); }
     }
 
     public class Component : Object
@@ -130,19 +117,16 @@ namespace UnityEngine
         [NonSerialized] internal GameObject _gameObject;
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject.transform; } }
-        public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
         public override string name { get { return _gameObject == null ? base.name : _gameObject.name; } set { if (_gameObject == null) base.name = value; else _gameObject.name = value; } }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
     {
-        [NonSerialized] bool _enabled = true;
+        bool _enabled = true;
         public bool enabled { get { return _enabled; } set { if (_enabled == value) return; _enabled = value; Scene.Refresh(gameObject); } }
         public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
@@ -156,7 +140,6 @@ namespace UnityEngine
 
         public Transform parent { get { return _parent; } set { SetParent(value); } }
         public int childCount { get { return _children.Count; } }
-        public Transform root { get { return _parent == null ? this : _parent.root; } }
         public Vector3 position
         {
             get { return _parent == null ? localPosition : _parent.position + localPosition; }
@@ -174,7 +157,16 @@ namespace UnityEngine
             if (worldPositionStays) position = world;
             Scene.Refresh(gameObject);
         }
-        public Transform GetChild(int index) { return _children[index]; }
+        public Transform GetChild(int index)
+        {
+            while (gameObject._placeholder && index >= _children.Count)
+            {
+                GameObject child = new GameObject("Child" + _children.Count);
+                child._placeholder = true;
+                child.transform.SetParent(this, false);
+            }
+            return _children[index];
+        }
         public Transform Find(string n)
         {
             Transform t = this;
@@ -185,8 +177,7 @@ namespace UnityEngine
             }
             return t;
         }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
+        void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
             _parent._children.Remove(this);
@@ -200,7 +191,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public enum Edge { Left, Right, Top, Bottom }
-        public enum Axis { Horizontal, Vertical }
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
         public Vector2 anchoredPosition, sizeDelta = new Vector2(100, 100);
 
@@ -222,13 +212,6 @@ namespace UnityEngine
         {
             get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
             set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
-        }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            int i = (int)axis;
-            Vector2 s = sizeDelta;
-            s[i] = size - ParentSize[i] * (anchorMax[i] - anchorMin[i]);
-            sizeDelta = s;
         }
         public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
         {
@@ -259,6 +242,4 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 }
