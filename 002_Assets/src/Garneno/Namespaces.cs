@@ -7,3 +7,7 @@ namespace Plottables { }
 namespace PDF_Print { }
 namespace USheet { }
 namespace TG_Utiles { }
+namespace OldModel_Cutters.Length { }
+namespace OldModel_Cutters.Width { }
+namespace OldModel_Cutters.Length_Width { }
+namespace GarneNo.Core.Model.Solution { }

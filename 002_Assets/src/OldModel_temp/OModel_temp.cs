@@ -197,6 +197,11 @@ namespace OldModel_temp
 			
 		}
 
+		public UMargins(int margin) : this(margin, margin, margin, margin)
+		{
+			
+		}
+
 		public UMargins(int L_1, int L_2, int W_1, int W_2)
 		{
 			this.L1 = L_1;

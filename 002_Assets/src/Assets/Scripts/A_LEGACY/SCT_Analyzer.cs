@@ -1,4 +1,6 @@
 using GarneNo.Core.Cut;
+using OldModel_temp;
+using CutDirection = OldModel_temp.CutDirection;
 using System.Collections.Generic;
 using UnityEngine;
 

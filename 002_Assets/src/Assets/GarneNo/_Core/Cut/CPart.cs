@@ -1,4 +1,5 @@
 using GarneNo.Core.Model.Solution;
+using OldModel_temp;
 
 namespace GarneNo.Core.Cut
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using OldModel_temp;
 
 namespace GarneNo.Core.Cut
 {

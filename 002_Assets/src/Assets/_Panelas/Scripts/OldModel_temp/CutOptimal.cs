@@ -79,7 +79,7 @@ namespace OldModel_temp
                         Helper.SET_ON_Parts_in_Line(parts,CopySh.BasePanel);                          
                         if (Helper.FastFindFirstPart(parts, srest.AvailableSpace.L, srest.AvailableSpace.W))
                         {
-                            if (srest.Direction == CutAlgoritm.LENGTH)
+                            if (srest.Direction == CutDirection.HORZ)
                             {
                                 CutParameters par_w = new CutParameters(srest.Rest.L, srest.Rest.W, B, Helper.Get_Margins(srest,true),CutAlgoritm.WIDTH);
                                 CutSheet NWF = nw.GetCutSheet(parts, par_w, true);
