@@ -224,11 +224,11 @@ public class L2_Recur2 : MonoBehaviour
 
         if (Rez == CutDirection.Horizon)
         {
-            Rest = new Rest2D(LL,LRUSE);
+            Rest = new Rest2D(LL,LRUSE, new Crd2D(0, 0));
         }
         else
         {
-            Rest = new Rest2D(LRUSE, LW);
+            Rest = new Rest2D(LRUSE, LW, new Crd2D(0, 0));
         }
 
         
