@@ -106,6 +106,7 @@ namespace OldModel_temp
 		public void Remove_Line(CutLine Parent, CutLine Line)
 		{
 			Parent.Lines.Remove(Line);
+			Line.onSheet = false;
 			Move(Parent, -Size(Parent, Line.L, Line.W) - B);
 			Parent.Plus_Sq(-Line.Parts_Sq);
 		}
