@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using OldModel;
+using GarneNo.Core.Model;
 using UnityEngine;
 
 public class StartUp_Script : MonoBehaviour

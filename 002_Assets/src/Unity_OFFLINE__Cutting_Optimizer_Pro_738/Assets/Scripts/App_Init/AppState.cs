@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using OldModel;
 using OldModel_temp;
+using GarneNo.Core.Model;
 using UnityEngine;
 
 

@@ -38,5 +38,7 @@ namespace GarneNo.Core.Model
             W1 = DefaultMargin;
             W2 = DefaultMargin;
         }
+
+        public PanelMargins(string DefaultMargin, Dimensions_Units Units) : this(DefaultMargin) { }
     }
 }

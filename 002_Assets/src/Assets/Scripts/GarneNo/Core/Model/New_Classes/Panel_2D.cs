@@ -14,5 +14,7 @@ namespace GarneNo.Core.Model
         {
             Margins = Panel_Margins;
         }
+
+        public Panel_2D(string Panel_Length, string Panel_Width, PanelMargins Panel_Margins, Dimensions_Units Units) : this(Panel_Length, Panel_Width, Panel_Margins) { }
     }
 }
