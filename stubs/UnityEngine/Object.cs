@@ -59,7 +59,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return _active; } }
         public bool activeInHierarchy { get { return _active && !_destroyed && (_transform.parent == null ? !_prefab : _transform.parent.gameObject.activeInHierarchy); } }
-        public override string name { get { return base.name; } set { base.name = value; if (_components != null) foreach (Component c in _components) c.name = value; } }
+        public override string name { get { return base.name; } set { base.name = value; } }
 
         public void SetActive(bool value)
         {
