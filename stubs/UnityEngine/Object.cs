@@ -86,7 +86,11 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return _components.Where(c => !c._destroyed).OfType<T>().ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T c = GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+            return c == null && _placeholder ? GetComponent<T>() : c;
+        }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             List<T> list = new List<T>();

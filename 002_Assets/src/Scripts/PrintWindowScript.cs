@@ -309,11 +309,11 @@ public class PrintWindowScript : MonoBehaviour
         {
             if (PageCount > cursor && cursor >= 0)
             {
-                var r = e.Graphics.VisibleClipBounds;
+                var r = e.PageBounds;
                 var image = GetImage(cursor, (int) r.Width * 2, (int)r.Height *2);
                 if (image != null)
                 {
-                    e.Graphics.DrawImage(image, e.Graphics.VisibleClipBounds);
+                    e.Graphics.DrawImage(image, e.PageBounds);
                 }
 
                 cursor++;

@@ -590,10 +590,10 @@ public class Print_Script : MonoBehaviour {
         {
             if (PageCount > cursor && cursor >= 0)
             {
-                System.Drawing.RectangleF pArea = e.Graphics.VisibleClipBounds;
+                System.Drawing.RectangleF pArea = e.PageBounds;
                 System.Drawing.Image img = GetImage(cursor, (int)pArea.Width * 2, (int)pArea.Height * 2);
                 if (img != null)
-                    e.Graphics.DrawImage(img, e.Graphics.VisibleClipBounds);
+                    e.Graphics.DrawImage(img, e.PageBounds);
                 
                 cursor++;
                 // проверка на количество страниц для печати.
