@@ -415,6 +415,7 @@ public class PrintWindowScript : MonoBehaviour
                     };
 
                     System.Diagnostics.Process p = System.Diagnostics.Process.Start(start);
+                    p.WaitForExit(10000);
 
                     int ii = 0;
 

@@ -715,6 +715,7 @@ public class Print_Script : MonoBehaviour {
 					psi.FileName = Path.Combine (Application.streamingAssetsPath, "skprn.exe");
 					psi.Arguments = "\"" + path + "\" -check";
 					var Process2 = Process.Start (psi);
+					Process2.WaitForExit (10000);
 					for (int i = 0; i < 2002;) {
 						if (Process2.HasExited) {
 							Deb ("skprn has exited");
