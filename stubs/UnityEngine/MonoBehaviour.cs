@@ -140,7 +140,7 @@ namespace UnityEngine
             {
                 foreach (Transform child in go.transform) Destroy(child.gameObject, true);
                 go._active = false;
-                foreach (Component c in go._components.ToArray()) Destroy(c, true);
+                foreach (Component c in go._components.ToArray()) if (!(c is Transform)) Destroy(c, true);
                 go.transform.SetParent(null);
                 go._destroyed = true;
                 Objects.Remove(go);
