@@ -39,7 +39,6 @@ namespace UnityEngine.Networking
         public DownloadHandler downloadHandler;
         public Result result { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
         public static UnityWebRequest Get(string url) { return new UnityWebRequest(url, "GET") { downloadHandler = new DownloadHandlerBuffer() }; }
@@ -49,7 +48,12 @@ namespace UnityEngine.Networking
         {
             UnityWebRequestAsyncOperation op = new UnityWebRequestAsyncOperation();
             result = Result.InProgress;
-            Task.Run(() => { Send(); op._isDone = true; });
+            Task.Run(() =>
+            {
+                try { Send(); }
+                catch (Exception e) { Fail(Result.ConnectionError, e.Message); }
+                op._isDone = true;
+            });
             return op;
         }
 
@@ -70,7 +74,10 @@ namespace UnityEngine.Networking
                     if (h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) request.ContentType = h.Value;
                     else request.Headers[h.Key] = h.Value;
                 if (uploadHandler != null && uploadHandler.data != null)
+                {
+                    request.ContentLength = uploadHandler.data.Length;
                     using (Stream s = request.GetRequestStream()) s.Write(uploadHandler.data, 0, uploadHandler.data.Length);
+                }
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse()) Receive(response);
                 result = Result.Success;
             }
@@ -78,13 +85,15 @@ namespace UnityEngine.Networking
             {
                 HttpWebResponse response = e.Response as HttpWebResponse;
                 if (response == null) { Fail(Result.ConnectionError, "Cannot connect to destination host"); return; }
-                using (response) Receive(response);
-                Fail(Result.ProtocolError, "HTTP/1.1 " + (int)response.StatusCode + " " + response.StatusDescription);
+                using (response)
+                {
+                    Receive(response);
+                    Fail(Result.ProtocolError, "HTTP/1.1 " + (int)response.StatusCode + " " + response.StatusDescription);
+                }
             }
         }
         void Receive(HttpWebResponse response)
         {
-            responseCode = (long)response.StatusCode;
             using (MemoryStream ms = new MemoryStream())
             {
                 response.GetResponseStream().CopyTo(ms);
