@@ -56,8 +56,33 @@ public static class Player
         new GameObject("MSF", typeof(MSF)).GetComponent<MSF>().TrialPrefab = PlayerLoop.Prefab("Trial_PAD", typeof(RectTransform), typeof(TestMode_Script));
         WindowsManager wm = gi.GetComponent<WindowsManager>();
         foreach (var w in Windows)
-            typeof(WindowsManager).GetField(w.Field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(wm, PlayerLoop.Prefab(w.Field, typeof(RectTransform), w.Script));
+            Field(wm, w.Field).SetValue(wm, PlayerLoop.Prefab(w.Field, typeof(RectTransform), w.Script));
         wm.AutoCutPrefab = PlayerLoop.Prefab("AutoCut", typeof(RectTransform), typeof(AutoCutScript), typeof(CutWindowScript));
+        // The results window opens the results-start window, whose OK opens the cutting progress window.
+        ResultWindowScript results = ((GameObject)Field(wm, "Results_PAD").GetValue(wm)).GetComponent<ResultWindowScript>();
+        Field(results, "ResultStart").SetValue(results, wm.ResultsStartWindow);
+        ResultsStartScript start = wm.ResultsStartWindow.GetComponent<ResultsStartScript>();
+        Field(start, "CutProgressPrefab").SetValue(start, PlayerLoop.Prefab("CutProgress", typeof(RectTransform), typeof(CutWindowScript)));
+        // The results window's prefabs, whose children the window finds by name.
+        Field(results, "ListPrefab").SetValue(results, Prefab("List", "ListText", "ListText2", "_ListFon"));
+        Field(results, "PartPrefab").SetValue(results, Prefab("Part", "lengthText", "widthText", "HNText", "VNText"));
+        Field(results, "SnipPrefab").SetValue(results, Prefab("Snip", "SnipPrefabFon", "SlengthText", "SwidthText"));
+        Field(results, "_1SnipPrefab").SetValue(results, Prefab("1Snip", "1SnipText", "1SnipText2", "1SnipImage"));
+        Field(results, "_2SnipsPrefab").SetValue(results, Prefab("2Snips", "1stSnipText", "2ndSnipText", "1stSnipText2", "2ndSnipText2",
+            "1stSnipText3", "2ndSnipText3", "1stSnip", "2ndSnip"));
+    }
+
+    // A prefab whose script finds its children by name.
+    static GameObject Prefab(string name, params string[] children)
+    {
+        GameObject prefab = PlayerLoop.Prefab(name, typeof(RectTransform));
+        foreach (string child in children)
+            new GameObject(child, typeof(RectTransform)).transform.SetParent(prefab.transform, false);
+        return prefab;
+    }
+
+    static FieldInfo Field(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
     }
 }

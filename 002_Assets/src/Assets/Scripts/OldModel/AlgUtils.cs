@@ -7,16 +7,20 @@ namespace OldModel
     /// </summary>
     public static class AlgUtils
     {
-        //детали, которые еще не уложены, в размере для пилы
+        //детали, которые еще не уложены, в размере для пилы; деталь больше листа без двух отступов не режется
+        //(циклы раскроя проверяют лист без одного отступа, раскрой листа снимает два)
         public static List<CPart> ConvertParts_to_CParts(Order o, List<Part> parts)
         {
             List<CPart> cparts = new List<CPart>();
+            int L = o.parameters.ListLength_U - 2 * o.parameters.Padding_U;
+            int W = o.parameters.ListWidth_U - 2 * o.parameters.Padding_U;
             for (int i = 0; i < parts.Count; i++)
             {
-                if (parts[i].nPlased < parts[i].Amount)
+                CPart cp = new CPart();
+                parts[i].GetSize_withProcessing_U(o, out cp.L, out cp.W);
+                bool fit = (L >= cp.L && W >= cp.W) || (parts[i].Turn && L >= cp.W && W >= cp.L);
+                if (parts[i].nPlased < parts[i].Amount && fit)
                 {
-                    CPart cp = new CPart();
-                    parts[i].GetSize_withProcessing_U(o, out cp.L, out cp.W);
                     cp.Qty = parts[i].Amount - parts[i].nPlased;
                     cp.Turn = parts[i].Turn;
                     cp.iD_in_Order = i;
