@@ -70,12 +70,24 @@ public static class Player
         Field(results, "_1SnipPrefab").SetValue(results, Prefab("1Snip", "1SnipText", "1SnipText2", "1SnipImage"));
         Field(results, "_2SnipsPrefab").SetValue(results, Prefab("2Snips", "1stSnipText", "2ndSnipText", "1stSnipText2", "2ndSnipText2",
             "1stSnipText3", "2ndSnipText3", "1stSnip", "2ndSnip"));
+        // The cutting view: the parts' script finds the view's size and edging fields by name.
+        GameObject cut = Children((GameObject)Field(wm, "Cut_PAD").GetValue(wm), "CutLengthText", "CutWidthText",
+            "EdgingL1", "EdgingL2", "EdgingW1", "EdgingW2", "SlotsL1", "SlotsL2", "SlotsW1", "SlotsW2");
+        CuttingWindowScript cutting = cut.GetComponent<CuttingWindowScript>();
+        Field(cutting, "SheetPrefab").SetValue(cutting, Prefab("Sheet", "ListText"));
+        Field(cutting, "PartPrefab").SetValue(cutting, Children(PlayerLoop.Prefab("CutPart", typeof(RectTransform), typeof(PartCutScript)),
+            "lengthText", "widthText", "HNText", "VNText"));
+        Field(cutting, "SnipPrefab").SetValue(cutting, Prefab("CutSnip", "SnipPrefabFon", "SlengthText", "SwidthText"));
     }
 
     // A prefab whose script finds its children by name.
     static GameObject Prefab(string name, params string[] children)
     {
-        GameObject prefab = PlayerLoop.Prefab(name, typeof(RectTransform));
+        return Children(PlayerLoop.Prefab(name, typeof(RectTransform)), children);
+    }
+
+    static GameObject Children(GameObject prefab, params string[] children)
+    {
         foreach (string child in children)
             new GameObject(child, typeof(RectTransform)).transform.SetParent(prefab.transform, false);
         return prefab;
