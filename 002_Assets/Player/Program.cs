@@ -78,6 +78,26 @@ public static class Player
         Field(cutting, "PartPrefab").SetValue(cutting, Children(PlayerLoop.Prefab("CutPart", typeof(RectTransform), typeof(PartCutScript)),
             "lengthText", "widthText", "HNText", "VNText"));
         Field(cutting, "SnipPrefab").SetValue(cutting, Prefab("CutSnip", "SnipPrefabFon", "SlengthText", "SwidthText"));
+        // The layout editor: its containers are found by name, too; the prefabs of parts, free pieces, parts not placed, remnants' list.
+        GameObject editor = Children((GameObject)Field(wm, "Editor_PAD_LAND").GetValue(wm), "EditSheetsContainer", "EditPartsContainer", "EditPartsScroll", "EditCombineButton");
+        EditorWindowScript edit = editor.GetComponent<EditorWindowScript>();
+        Field(edit, "ESContainer").SetValue(edit, editor.transform.Find("EditSheetsContainer").gameObject);
+        Field(edit, "EPContainer").SetValue(edit, editor.transform.Find("EditPartsContainer").gameObject);
+        Field(edit, "EPScroll").SetValue(edit, editor.transform.Find("EditPartsScroll").gameObject);
+        Field(edit, "CombineButton").SetValue(edit, editor.transform.Find("EditCombineButton").GetComponent<Button>());
+        Field(edit, "PartPrefab").SetValue(edit, Children(PlayerLoop.Prefab("EditPart", typeof(RectTransform), typeof(PartEditScript)),
+            "lengthText", "widthText", "HNText", "VNText", "PEPRotateButton"));
+        Field(edit, "SnipPrefab").SetValue(edit, Children(PlayerLoop.Prefab("EditSnip", typeof(RectTransform), typeof(SnipEditScript)),
+            "SnipPrefabFon", "SlengthText", "SwidthText"));
+        GameObject notPlaced = Prefab("NPPart", "_npText", "_nplText", "_npwText", "_RImage");
+        new GameObject("_npPart", typeof(RectTransform), typeof(PartEditScript)).transform.SetParent(notPlaced.transform, false);
+        Field(edit, "NPPartPrefab").SetValue(edit, notPlaced);
+        GameObject remnants = PlayerLoop.Prefab("EditSS", typeof(RectTransform), typeof(EditorSS_Script));
+        Field(remnants.GetComponent<EditorSS_Script>(), "RowPrefab").SetValue(remnants.GetComponent<EditorSS_Script>(), Prefab("SSRow", "_SSRLengthText", "_SSRWidthText"));
+        Field(edit, "SSPrefab").SetValue(edit, remnants);
+        GameObject preview = Prefab("EditPV", "Label", "Mask");
+        preview.transform.GetChild(1).gameObject.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), Vector2.zero);
+        Field(edit, "PV_Prefab").SetValue(edit, preview);
     }
 
     // A prefab whose script finds its children by name.
