@@ -56,8 +56,65 @@ public static class Player
         new GameObject("MSF", typeof(MSF)).GetComponent<MSF>().TrialPrefab = PlayerLoop.Prefab("Trial_PAD", typeof(RectTransform), typeof(TestMode_Script));
         WindowsManager wm = gi.GetComponent<WindowsManager>();
         foreach (var w in Windows)
-            typeof(WindowsManager).GetField(w.Field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(wm, PlayerLoop.Prefab(w.Field, typeof(RectTransform), w.Script));
+            Field(wm, w.Field).SetValue(wm, PlayerLoop.Prefab(w.Field, typeof(RectTransform), w.Script));
         wm.AutoCutPrefab = PlayerLoop.Prefab("AutoCut", typeof(RectTransform), typeof(AutoCutScript), typeof(CutWindowScript));
+        // The results window opens the results-start window, whose OK opens the cutting progress window.
+        ResultWindowScript results = ((GameObject)Field(wm, "Results_PAD").GetValue(wm)).GetComponent<ResultWindowScript>();
+        Field(results, "ResultStart").SetValue(results, wm.ResultsStartWindow);
+        ResultsStartScript start = wm.ResultsStartWindow.GetComponent<ResultsStartScript>();
+        Field(start, "CutProgressPrefab").SetValue(start, PlayerLoop.Prefab("CutProgress", typeof(RectTransform), typeof(CutWindowScript)));
+        // The results window's prefabs, whose children the window finds by name.
+        Field(results, "ListPrefab").SetValue(results, Prefab("List", "ListText", "ListText2", "_ListFon"));
+        Field(results, "PartPrefab").SetValue(results, Prefab("Part", "lengthText", "widthText", "HNText", "VNText"));
+        Field(results, "SnipPrefab").SetValue(results, Prefab("Snip", "SnipPrefabFon", "SlengthText", "SwidthText"));
+        Field(results, "_1SnipPrefab").SetValue(results, Prefab("1Snip", "1SnipText", "1SnipText2", "1SnipImage"));
+        Field(results, "_2SnipsPrefab").SetValue(results, Prefab("2Snips", "1stSnipText", "2ndSnipText", "1stSnipText2", "2ndSnipText2",
+            "1stSnipText3", "2ndSnipText3", "1stSnip", "2ndSnip"));
+        // The cutting view: the parts' script finds the view's size and edging fields by name.
+        GameObject cut = Children((GameObject)Field(wm, "Cut_PAD").GetValue(wm), "CutLengthText", "CutWidthText",
+            "EdgingL1", "EdgingL2", "EdgingW1", "EdgingW2", "SlotsL1", "SlotsL2", "SlotsW1", "SlotsW2");
+        CuttingWindowScript cutting = cut.GetComponent<CuttingWindowScript>();
+        Field(cutting, "SheetPrefab").SetValue(cutting, Prefab("Sheet", "ListText"));
+        Field(cutting, "PartPrefab").SetValue(cutting, Children(PlayerLoop.Prefab("CutPart", typeof(RectTransform), typeof(PartCutScript)),
+            "lengthText", "widthText", "HNText", "VNText"));
+        Field(cutting, "SnipPrefab").SetValue(cutting, Prefab("CutSnip", "SnipPrefabFon", "SlengthText", "SwidthText"));
+        // The layout editor: its containers are found by name, too; the prefabs of parts, free pieces, parts not placed, remnants' list.
+        GameObject editor = Children((GameObject)Field(wm, "Editor_PAD_LAND").GetValue(wm), "EditSheetsContainer", "EditPartsContainer", "EditPartsScroll", "EditCombineButton");
+        EditorWindowScript edit = editor.GetComponent<EditorWindowScript>();
+        Field(edit, "ESContainer").SetValue(edit, editor.transform.Find("EditSheetsContainer").gameObject);
+        Field(edit, "EPContainer").SetValue(edit, editor.transform.Find("EditPartsContainer").gameObject);
+        Field(edit, "EPScroll").SetValue(edit, editor.transform.Find("EditPartsScroll").gameObject);
+        Field(edit, "CombineButton").SetValue(edit, editor.transform.Find("EditCombineButton").GetComponent<Button>());
+        Field(edit, "PartPrefab").SetValue(edit, Children(PlayerLoop.Prefab("EditPart", typeof(RectTransform), typeof(PartEditScript)),
+            "lengthText", "widthText", "HNText", "VNText", "PEPRotateButton"));
+        Field(edit, "SnipPrefab").SetValue(edit, Children(PlayerLoop.Prefab("EditSnip", typeof(RectTransform), typeof(SnipEditScript)),
+            "SnipPrefabFon", "SlengthText", "SwidthText"));
+        GameObject notPlaced = Prefab("NPPart", "_npText", "_nplText", "_npwText", "_RImage");
+        new GameObject("_npPart", typeof(RectTransform), typeof(PartEditScript)).transform.SetParent(notPlaced.transform, false);
+        Field(edit, "NPPartPrefab").SetValue(edit, notPlaced);
+        GameObject remnants = PlayerLoop.Prefab("EditSS", typeof(RectTransform), typeof(EditorSS_Script));
+        Field(remnants.GetComponent<EditorSS_Script>(), "RowPrefab").SetValue(remnants.GetComponent<EditorSS_Script>(), Prefab("SSRow", "_SSRLengthText", "_SSRWidthText"));
+        Field(edit, "SSPrefab").SetValue(edit, remnants);
+        GameObject preview = Prefab("EditPV", "Label", "Mask");
+        preview.transform.GetChild(1).gameObject.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), Vector2.zero);
+        Field(edit, "PV_Prefab").SetValue(edit, preview);
+    }
+
+    // A prefab whose script finds its children by name.
+    static GameObject Prefab(string name, params string[] children)
+    {
+        return Children(PlayerLoop.Prefab(name, typeof(RectTransform)), children);
+    }
+
+    static GameObject Children(GameObject prefab, params string[] children)
+    {
+        foreach (string child in children)
+            new GameObject(child, typeof(RectTransform)).transform.SetParent(prefab.transform, false);
+        return prefab;
+    }
+
+    static FieldInfo Field(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
     }
 }
