@@ -7,8 +7,7 @@ public class PdfTests
 {
     static Order CutOrder() => CuttingTests.Cut(Orders.Make("2800", "2070", "4", "10", ("1200", "800", 4, true), ("720", "560", 6, true)));
 
-    static int Pages(string pdf) => int.Parse(Printed.Tool("pdfinfo", "\"" + pdf + "\"").Split('\n')[0] == "" ? "0" :
-        System.Text.RegularExpressions.Regex.Match(Printed.Tool("pdfinfo", "\"" + pdf + "\""), @"Pages:\s+(\d+)").Groups[1].Value);
+    static int Pages(string pdf) => int.Parse(System.Text.RegularExpressions.Regex.Match(Printed.Tool("pdfinfo", "\"" + pdf + "\""), @"Pages:\s+(\d+)").Groups[1].Value);
 
     [Fact]
     public void Pdf_HasTheReportsPages_WithNamesAndSizes_AndASectionOffRemovesItsPages()
@@ -37,13 +36,13 @@ public class PdfTests
         Play.Steps(3);
         Print_Script print = UnityEngine.Object.FindObjectOfType<Print_Script>();
         Assert.True(Print_Script.PageCount > 1);
-        typeof(Print_Script).GetField("ExtPrinting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .GetValue(print).GetType().GetProperty("isOn").SetValue(typeof(Print_Script).GetField("ExtPrinting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(print), true);
+        var utility = (UnityEngine.UI.Toggle)typeof(Print_Script).GetField("ExtPrinting", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(print);
+        utility.isOn = true;
         DateTime start = DateTime.Now.AddSeconds(-1);
         print.PrintClick();
         string pdf = Printed.WaitForPdf(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF"), start);
         Assert.Equal(Print_Script.PageCount, Pages(pdf));
-        Assert.True(Printed.DarkShare(pdf) > 0);
+        Assert.True(Printed.DarkShare(pdf) > 0.01);
         Play.Quit();
     }
 }

@@ -75,11 +75,12 @@ static class Printed
         return s;
     }
 
-    // The newest PDF that the cups-pdf printer wrote after start.
+    // The newest PDF that the cups-pdf printer wrote after start, once the print queue is empty.
     internal static string WaitForPdf(string dir, DateTime start)
     {
         for (int i = 0; i < 120; i++)
         {
+            if (Tool("lpstat", "-o").Trim() != "") { Thread.Sleep(500); continue; }
             var f = Directory.Exists(dir) ? new DirectoryInfo(dir).GetFiles("*.pdf").Where(x => x.LastWriteTime >= start).OrderBy(x => x.LastWriteTime).LastOrDefault() : null;
             if (f != null && f.Length > 0)
             {
@@ -91,17 +92,17 @@ static class Printed
         throw new TimeoutException("no printed PDF in " + dir);
     }
 
-    // Share of dark pixels of the first page, rendered by pdftoppm.
+    // Share of not white pixels of the first page, rendered by pdftoppm.
     internal static double DarkShare(string pdf)
     {
         string png = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        Tool("pdftoppm", "-r 10 -png -singlefile \"" + pdf + "\" \"" + png + "\"");
+        Tool("pdftoppm", "-r 30 -png -singlefile \"" + pdf + "\" \"" + png + "\"");
         using (var bmp = new Bitmap(png + ".png"))
         {
             int dark = 0;
             for (int x = 0; x < bmp.Width; x++)
                 for (int y = 0; y < bmp.Height; y++)
-                    if (bmp.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
+                    if (bmp.GetPixel(x, y).GetBrightness() < 0.9f) dark++;
             return (double)dark / (bmp.Width * bmp.Height);
         }
     }

@@ -429,7 +429,7 @@ public class Print_Script : MonoBehaviour {
 		pdfDoc = new PDFDocument (ActivePath);
 		if (!pdfDoc.Equals (null)) {
 			PageCount = pdfDoc.GetPageCount ();
-			Result = InternalPrinting ();
+			Result = !ExtPrinting.isOn && InternalPrinting ();
 			if (!Result)
 				Result = ExternalPrinting (pageFormat, DPI);
 		} else {
