@@ -1,0 +1,92 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+// The update check and the trial window against the vendor server stand-in on this machine.
+public class VendorTests : IDisposable
+{
+    Process server;
+
+    // Starts the server saying this version, and points the player's vendor URLs at it.
+    void Serve(string version)
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        string data = Path.Combine(Play.NewDir(), "vendor.json");
+        File.WriteAllText(data, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "vendor.json")).Replace("\"2.1.0\"", "\"" + version + "\""));
+        server = Process.Start(new ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VendorServer.exe"), port + " \"" + data + "\" --seconds 60")
+        { UseShellExecute = false, RedirectStandardOutput = true });
+        server.StandardOutput.ReadLine();
+        Environment.SetEnvironmentVariable("UNITY_VENDOR_SERVER", "http://127.0.0.1:" + port);
+    }
+
+    public void Dispose()
+    {
+        if (server != null && !server.HasExited) server.Kill();
+        Environment.SetEnvironmentVariable("UNITY_VENDOR_SERVER", null);
+        Environment.SetEnvironmentVariable("UNITY_APP_VERSION", null);
+    }
+
+    static T WaitFor<T>(Func<T> found) where T : class
+    {
+        for (DateTime end = DateTime.Now.AddSeconds(10); DateTime.Now < end; System.Threading.Thread.Sleep(10))
+        {
+            PlayerLoop.Step();
+            T t = found();
+            if (t != null) return t;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void UpdateWindow_OpensForANewerVersion_NotForTheSame()
+    {
+        Serve("2.1.0");
+        Environment.SetEnvironmentVariable("UNITY_APP_VERSION", "2.0.5");
+        Play.Start();
+        UpdateWindowScript window = WaitFor(() => UnityEngine.Object.FindObjectOfType<UpdateWindowScript>());
+        Assert.NotNull(window);
+        Play.Steps(2);
+        Assert.Contains("<b>2.0.5</b>", window.Message.text);
+        Assert.Contains("<b>2.1.0</b>", window.Message.text);
+        Play.Quit();
+
+        server.StandardOutput.ReadLine(); // the first start's request
+        Environment.SetEnvironmentVariable("UNITY_APP_VERSION", "2.1.0");
+        var answered = server.StandardOutput.ReadLineAsync();
+        Play.Start();
+        Assert.NotNull(WaitFor(() => answered.IsCompleted ? answered : null));
+        Play.Steps(5);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<UpdateWindowScript>());
+        Play.Quit();
+    }
+
+    [Fact]
+    public void TrialWindow_FromTheSecondStart_ShowsTheServersPrices()
+    {
+        Serve("2.1.0");
+        string persistent = Play.NewDir();
+        Play.Start(persistent);
+        Play.Steps(5);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<TestMode_Script>());
+        Play.Quit();
+
+        Play.Start(persistent);
+        TestMode_Script trial = WaitFor(() =>
+        {
+            var t = UnityEngine.Object.FindObjectOfType<TestMode_Script>();
+            return t != null && t.LifePrice.text.Contains("€") ? t : null;
+        });
+        Assert.NotNull(trial);
+        Assert.Equal("3 € / month", trial.SubsMonthPrice.text);
+        Assert.Equal("36 € / year", trial.SubsYearPrice.text);
+        Assert.Equal("90 €", trial.LifePrice.text);
+        Play.Quit();
+    }
+}
