@@ -83,3 +83,29 @@ public class CuttingTests
         CheckLayout(o);
     }
 }
+
+public class EditorTests
+{
+    [Fact]
+    public void Editor_PlacesAPartIntoTheFreePieceOfANewSheet()
+    {
+        Order o = CuttingTests.Cut(Orders.Make("2800", "2070", "4", "10", ("1200", "700", 3, true)));
+        Part extra = Orders.AddPart(o, "900", "700", 1, false);
+        GameObject gi = Play.Start();
+        gi.GetComponent<GlobalParameters>().Set_Order(o, Play.NewDir(), "edit.sct");
+        gi.GetComponent<WindowsManager>().ChangeWindow(7);
+        Play.Steps(2);
+        EditorWindowScript editor = UnityEngine.Object.FindObjectOfType<EditorWindowScript>();
+        int sheets = o.SheetCount;
+        editor.AddListClick();
+        Assert.Equal(sheets + 1, o.SheetCount);
+        int free = o.NSnips.FindIndex(n => n.list == o.SheetCount);
+        Assert.True(editor.PlacePartToSnip(o.Parts.IndexOf(extra), -1, free));
+        Coord c = extra.Coords[0];
+        Assert.True(c.onList);
+        Assert.Equal(o.SheetCount, c.list);
+        Assert.Equal(new[] { 100, 100 }, new[] { c.X, c.Y });
+        CuttingTests.CheckLayout(o);
+        Play.Quit();
+    }
+}
