@@ -75,46 +75,99 @@ public static class Player
             typeof(SpritesLib), typeof(KeyboardScript), typeof(WindowsManager), typeof(StartApp_Script));
         new GameObject("MSF", typeof(MSF)).GetComponent<MSF>().TrialPrefab = PlayerLoop.Prefab("Trial_PAD", typeof(RectTransform), typeof(TestMode_Script));
         WindowsManager wm = gi.GetComponent<WindowsManager>();
-        foreach (var w in Windows) Set(wm, w.Field, PlayerLoop.Prefab(w.Field, typeof(RectTransform), w.Script));
+        foreach (var w in Windows)
+            Field(wm, w.Field).SetValue(wm, PlayerLoop.Prefab(w.Field, typeof(RectTransform), w.Script));
         wm.AutoCutPrefab = PlayerLoop.Prefab("AutoCut", typeof(RectTransform), typeof(AutoCutScript), typeof(CutWindowScript));
-
+        // The results window opens the results-start window, whose OK opens the cutting progress window.
+        ResultWindowScript results = ((GameObject)Field(wm, "Results_PAD").GetValue(wm)).GetComponent<ResultWindowScript>();
+        Field(results, "ResultStart").SetValue(results, wm.ResultsStartWindow);
+        ResultsStartScript start = wm.ResultsStartWindow.GetComponent<ResultsStartScript>();
+        Field(start, "CutProgressPrefab").SetValue(start, PlayerLoop.Prefab("CutProgress", typeof(RectTransform), typeof(CutWindowScript)));
+        // The results window's prefabs, whose children the window finds by name.
+        Field(results, "ListPrefab").SetValue(results, Prefab("List", "ListText", "ListText2", "_ListFon"));
+        Field(results, "PartPrefab").SetValue(results, Prefab("Part", "lengthText", "widthText", "HNText", "VNText"));
+        Field(results, "SnipPrefab").SetValue(results, Prefab("Snip", "SnipPrefabFon", "SlengthText", "SwidthText"));
+        Field(results, "_1SnipPrefab").SetValue(results, Prefab("1Snip", "1SnipText", "1SnipText2", "1SnipImage"));
+        Field(results, "_2SnipsPrefab").SetValue(results, Prefab("2Snips", "1stSnipText", "2ndSnipText", "1stSnipText2", "2ndSnipText2",
+            "1stSnipText3", "2ndSnipText3", "1stSnip", "2ndSnip"));
+        // The cutting view: the parts' script finds the view's size and edging fields by name.
+        GameObject cut = Children((GameObject)Field(wm, "Cut_PAD").GetValue(wm), "CutLengthText", "CutWidthText",
+            "EdgingL1", "EdgingL2", "EdgingW1", "EdgingW2", "SlotsL1", "SlotsL2", "SlotsW1", "SlotsW2");
+        CuttingWindowScript cutting = cut.GetComponent<CuttingWindowScript>();
+        Field(cutting, "SheetPrefab").SetValue(cutting, Prefab("Sheet", "ListText"));
+        Field(cutting, "PartPrefab").SetValue(cutting, Children(PlayerLoop.Prefab("CutPart", typeof(RectTransform), typeof(PartCutScript)),
+            "lengthText", "widthText", "HNText", "VNText"));
+        Field(cutting, "SnipPrefab").SetValue(cutting, Prefab("CutSnip", "SnipPrefabFon", "SlengthText", "SwidthText"));
+        // The layout editor: its containers are found by name, too; the prefabs of parts, free pieces, parts not placed, remnants' list.
+        GameObject editor = Children((GameObject)Field(wm, "Editor_PAD_LAND").GetValue(wm), "EditSheetsContainer", "EditPartsContainer", "EditPartsScroll", "EditCombineButton");
+        EditorWindowScript edit = editor.GetComponent<EditorWindowScript>();
+        Field(edit, "ESContainer").SetValue(edit, editor.transform.Find("EditSheetsContainer").gameObject);
+        Field(edit, "EPContainer").SetValue(edit, editor.transform.Find("EditPartsContainer").gameObject);
+        Field(edit, "EPScroll").SetValue(edit, editor.transform.Find("EditPartsScroll").gameObject);
+        Field(edit, "CombineButton").SetValue(edit, editor.transform.Find("EditCombineButton").GetComponent<Button>());
+        Field(edit, "PartPrefab").SetValue(edit, Children(PlayerLoop.Prefab("EditPart", typeof(RectTransform), typeof(PartEditScript)),
+            "lengthText", "widthText", "HNText", "VNText", "PEPRotateButton"));
+        Field(edit, "SnipPrefab").SetValue(edit, Children(PlayerLoop.Prefab("EditSnip", typeof(RectTransform), typeof(SnipEditScript)),
+            "SnipPrefabFon", "SlengthText", "SwidthText"));
+        GameObject notPlaced = Prefab("NPPart", "_npText", "_nplText", "_npwText", "_RImage");
+        new GameObject("_npPart", typeof(RectTransform), typeof(PartEditScript)).transform.SetParent(notPlaced.transform, false);
+        Field(edit, "NPPartPrefab").SetValue(edit, notPlaced);
+        GameObject remnants = PlayerLoop.Prefab("EditSS", typeof(RectTransform), typeof(EditorSS_Script));
+        Field(remnants.GetComponent<EditorSS_Script>(), "RowPrefab").SetValue(remnants.GetComponent<EditorSS_Script>(), Prefab("SSRow", "_SSRLengthText", "_SSRWidthText"));
+        Field(edit, "SSPrefab").SetValue(edit, remnants);
+        GameObject preview = Prefab("EditPV", "Label", "Mask");
+        preview.transform.GetChild(1).gameObject.AddComponent<Image>().sprite = Sprite.Create(new Texture2D(100, 100), new Rect(0, 0, 100, 100), Vector2.zero);
+        Field(edit, "PV_Prefab").SetValue(edit, preview);
+        // The windows' toggle groups.
         foreach (var g in Groups)
         {
-            ToggleGroup group = Child((GameObject)Get(wm, g.Field), "ToggleGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+            ToggleGroup group = Child((GameObject)Field(wm, g.Field).GetValue(wm), "ToggleGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
             foreach (string name in g.Toggles.Split(' '))
             {
                 Toggle toggle = Child(group.gameObject, name, typeof(Toggle)).GetComponent<Toggle>();
                 toggle.group = group;
-                Set(Script(wm, g.Field), name, toggle);
+                Wire(wm, g.Field, name, toggle);
             }
         }
-        // Inner prefabs: the start window's language window, the parameters window's stock sheets window, the tables' rows
+        // The start window's language window, the parameters window's stock sheets window, the tables' rows
         // (their toggles and name field tell the table which row is selected; the active row is set at run time).
         Type[] text = { typeof(Text) }, rowToggle = { typeof(Toggle), typeof(ToggleSelectScript) };
-        Set(Script(wm, "StartWindow"), "LNG_Window", Get(wm, "LNG_PAD"));
-        Set(Script(wm, "Parameters_PAD"), "SelectSheetPrefab", Get(wm, "Sheets_PAD"));
-        Set(Script(wm, "Sheets_PAD"), "RowPrefab", Row("SheetRow", typeof(Toggle), ("_SSRLengthText", text), ("_SSRWidthText", text)));
-        Set(Script(wm, "Parts_PAD_LAND"), "RowPrefab", Row("PartsRow", typeof(PartsRow_Script),
-            ("Turn", rowToggle), ("AP", rowToggle), ("Name", new[] { typeof(InputField), typeof(InputFieldClickScript) })));
-        Set(Script(wm, "Snips_PAD"), "RowPrefab", Row("SnipsRow", null, ("_NCellTextS", text), ("_LengthCellTextS", text),
-            ("_WidthCellTextS", text), ("_AmountCellTextS", text), ("_OffcutCell", rowToggle)));
-        PlayerLoop.LeaveEmpty(Script(wm, "Parts_PAD_LAND"), "ActiveRow");
-        PlayerLoop.LeaveEmpty(Script(wm, "Snips_PAD"), "ActiveRow");
+        Wire(wm, "StartWindow", "LNG_Window", Field(wm, "LNG_PAD").GetValue(wm));
+        Wire(wm, "Parameters_PAD", "SelectSheetPrefab", Field(wm, "Sheets_PAD").GetValue(wm));
+        Wire(wm, "Sheets_PAD", "RowPrefab", Prefab("SheetRow", "_SSRLengthText", "_SSRWidthText"));
+        GameObject partsRow = Prefab("PartsRow", typeof(PartsRow_Script), ("Turn", rowToggle), ("AP", rowToggle), ("Name", new[] { typeof(InputField), typeof(InputFieldClickScript) }));
+        partsRow.GetComponent<RectTransform>().sizeDelta = new Vector2(650, 30);
+        PlayerLoop.LeaveEmpty(Wire(wm, "Parts_PAD_LAND", "RowPrefab", partsRow), "ActiveRow");
+        PlayerLoop.LeaveEmpty(Wire(wm, "Snips_PAD", "RowPrefab", Prefab("SnipsRow", null, ("_NCellTextS", text), ("_LengthCellTextS", text),
+            ("_WidthCellTextS", text), ("_AmountCellTextS", text), ("_OffcutCell", rowToggle))), "ActiveRow");
     }
 
-    // A row prefab (the tables' 30 high rows) with its named children; its component's fields of those names get them.
-    static GameObject Row(string name, Type component, params (string Name, Type[] Components)[] children)
+    // A window script's field given what the window's prefab holds; the script.
+    static MonoBehaviour Wire(WindowsManager wm, string window, string field, object value)
     {
-        GameObject row = PlayerLoop.Prefab(name, typeof(RectTransform), typeof(Image));
-        if (component != null) row.AddComponent(component);
-        row.GetComponent<RectTransform>().sizeDelta = new Vector2(650, 30);
+        MonoBehaviour script = ((GameObject)Field(wm, window).GetValue(wm)).GetComponent<MonoBehaviour>();
+        Field(script, field).SetValue(script, value);
+        return script;
+    }
+
+    // A prefab whose script finds its children by name.
+    static GameObject Prefab(string name, params string[] children)
+    {
+        return Children(PlayerLoop.Prefab(name, typeof(RectTransform)), children);
+    }
+
+    // A prefab whose children carry these components; its script's fields of the children's names get them.
+    static GameObject Prefab(string name, Type script, params (string Name, Type[] Components)[] children)
+    {
+        GameObject prefab = PlayerLoop.Prefab(name, typeof(RectTransform));
+        if (script != null) prefab.AddComponent(script);
         foreach (var c in children)
         {
-            GameObject child = Child(row, c.Name, c.Components);
-            FieldInfo field = component?.GetField(c.Name);
-            if (field != null) field.SetValue(row.GetComponent(component), child.GetComponent(field.FieldType));
+            GameObject child = Child(prefab, c.Name, c.Components);
+            FieldInfo field = script?.GetField(c.Name);
+            if (field != null) field.SetValue(prefab.GetComponent(script), child.GetComponent(field.FieldType));
         }
-        return row;
+        return prefab;
     }
 
     static GameObject Child(GameObject parent, string name, params Type[] components)
@@ -124,8 +177,15 @@ public static class Player
         return child;
     }
 
-    const BindingFlags Fields = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-    static MonoBehaviour Script(WindowsManager wm, string window) { return ((GameObject)Get(wm, window)).GetComponent<MonoBehaviour>(); }
-    static object Get(object o, string field) { return o.GetType().GetField(field, Fields).GetValue(o); }
-    static void Set(object o, string field, object value) { o.GetType().GetField(field, Fields).SetValue(o, value); }
+    static GameObject Children(GameObject prefab, params string[] children)
+    {
+        foreach (string child in children)
+            new GameObject(child, typeof(RectTransform)).transform.SetParent(prefab.transform, false);
+        return prefab;
+    }
+
+    static FieldInfo Field(object target, string name)
+    {
+        return target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+    }
 }

@@ -429,7 +429,7 @@ public class Print_Script : MonoBehaviour {
 		pdfDoc = new PDFDocument (ActivePath);
 		if (!pdfDoc.Equals (null)) {
 			PageCount = pdfDoc.GetPageCount ();
-			Result = InternalPrinting ();
+			Result = !ExtPrinting.isOn && InternalPrinting ();
 			if (!Result)
 				Result = ExternalPrinting (pageFormat, DPI);
 		} else {
@@ -590,10 +590,10 @@ public class Print_Script : MonoBehaviour {
         {
             if (PageCount > cursor && cursor >= 0)
             {
-                System.Drawing.RectangleF pArea = e.Graphics.VisibleClipBounds;
+                System.Drawing.RectangleF pArea = e.PageBounds;
                 System.Drawing.Image img = GetImage(cursor, (int)pArea.Width * 2, (int)pArea.Height * 2);
                 if (img != null)
-                    e.Graphics.DrawImage(img, e.Graphics.VisibleClipBounds);
+                    e.Graphics.DrawImage(img, e.PageBounds);
                 
                 cursor++;
                 // проверка на количество страниц для печати.
@@ -715,6 +715,7 @@ public class Print_Script : MonoBehaviour {
 					psi.FileName = Path.Combine (Application.streamingAssetsPath, "skprn.exe");
 					psi.Arguments = "\"" + path + "\" -check";
 					var Process2 = Process.Start (psi);
+					Process2.WaitForExit (10000);
 					for (int i = 0; i < 2002;) {
 						if (Process2.HasExited) {
 							Deb ("skprn has exited");
