@@ -28,8 +28,5 @@ public static partial class Languages {
 		HNG = LNG_TEMP.HUN_;
 		// Сербского нет: английский
 		SRB_ = ENG_;
-		// Чего нет в языке - английская фраза (окна читают Lng_ и без LNG.GetPhrase)
-		foreach (Dictionary<string, string> d in new[] { POR_, SPN_, IZR_, GER_, TRK_, FRN_, CZH_, BLG_, HOL_, UZB_, UKR_, ARM_, POL_, ITL_, IRN_, HNG, RUS_ })
-			foreach (KeyValuePair<string, string> p in ENG_) if (!d.ContainsKey(p.Key)) d[p.Key] = p.Value;
 	}
 }
