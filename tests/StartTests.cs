@@ -43,7 +43,7 @@ public class CommandLineTests
         string dir = Play.NewDir();
         string project = SaveProject(Orders.Make("2800", "2070", "4", "10", ("600", "400", 2, true)), dir, "p1.sct");
         string output;
-        Play.Run(Play.NewDir(), "\"" + project + "\"", out output, "MENU Loc");
+        Play.Run(Play.NewDir(), "\"" + project + "\"", out output, "PARAM START END");
         Assert.Contains("Command Row result: True", output);
         Assert.Contains("Set_Order PATH " + dir, output);
 
