@@ -70,6 +70,11 @@ public static class Player
         Field(results, "_1SnipPrefab").SetValue(results, Prefab("1Snip", "1SnipText", "1SnipText2", "1SnipImage"));
         Field(results, "_2SnipsPrefab").SetValue(results, Prefab("2Snips", "1stSnipText", "2ndSnipText", "1stSnipText2", "2ndSnipText2",
             "1stSnipText3", "2ndSnipText3", "1stSnip", "2ndSnip"));
+        // The parameters window's stock sheets window, whose script finds its rows' texts by name.
+        ParametersScript parameters = ((GameObject)Field(wm, "Parameters_PAD").GetValue(wm)).GetComponent<ParametersScript>();
+        GameObject sheets = PlayerLoop.Prefab("SelectSheet", typeof(RectTransform), typeof(SelectSheetScript));
+        Field(sheets.GetComponent<SelectSheetScript>(), "RowPrefab").SetValue(sheets.GetComponent<SelectSheetScript>(), Prefab("SheetRow", "_SSRLengthText", "_SSRWidthText"));
+        Field(parameters, "SelectSheetPrefab").SetValue(parameters, sheets);
         // The cutting view: the parts' script finds the view's size and edging fields by name.
         GameObject cut = Children((GameObject)Field(wm, "Cut_PAD").GetValue(wm), "CutLengthText", "CutWidthText",
             "EdgingL1", "EdgingL2", "EdgingW1", "EdgingW2", "SlotsL1", "SlotsL2", "SlotsW1", "SlotsW2");
