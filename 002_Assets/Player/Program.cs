@@ -70,6 +70,7 @@ public static class Player
         Field(results, "_1SnipPrefab").SetValue(results, Prefab("1Snip", "1SnipText", "1SnipText2", "1SnipImage"));
         Field(results, "_2SnipsPrefab").SetValue(results, Prefab("2Snips", "1stSnipText", "2ndSnipText", "1stSnipText2", "2ndSnipText2",
             "1stSnipText3", "2ndSnipText3", "1stSnip", "2ndSnip"));
+        Field(results, "KDT_Window_Prefab").SetValue(results, PlayerLoop.Prefab("KDT", typeof(RectTransform), typeof(KDT_Script)));
         // The parameters window's stock sheets window, whose script finds its rows' texts by name.
         ParametersScript parameters = ((GameObject)Field(wm, "Parameters_PAD").GetValue(wm)).GetComponent<ParametersScript>();
         GameObject sheets = PlayerLoop.Prefab("SelectSheet", typeof(RectTransform), typeof(SelectSheetScript));
