@@ -10,20 +10,31 @@ public class PdfTests
     static int Pages(string pdf) => int.Parse(System.Text.RegularExpressions.Regex.Match(Printed.Tool("pdfinfo", "\"" + pdf + "\""), @"Pages:\s+(\d+)").Groups[1].Value);
 
     [Fact]
-    public void Pdf_HasTheReportsPages_WithNamesAndSizes_AndASectionOffRemovesItsPages()
+    public void Pdf_SavedFromTheFileDialog_HasTheReportsPages_AndASectionOffRemovesItsPages()
     {
         Order o = CutOrder();
         string dir = Play.NewDir();
-        Assert.True(new PDF_Writer().Export_to_PDF(dir, "all.pdf", "ENG", o, "", "1.0.0"));
+        GameObject gi = Play.Start();
+        gi.GetComponent<GlobalParameters>().Set_Order(o, dir, "pdf.sct");
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.EXPORT_PDF_DIALOG);
+        Play.Steps(2);
+        NewDialogScript dialog = UnityEngine.Object.FindObjectOfType<NewDialogScript>();
+        dialog.ActivePathText.text = dir;
+        dialog.IF.text = "all";
+        dialog.OK_Click();
         string text = Printed.Tool("pdftotext", "\"" + Path.Combine(dir, "all.pdf") + "\" -");
         Assert.Contains("Part1", text);
         Assert.Contains("1200", text);
         Assert.Contains("2800 X 2070", text);
         int all = Pages(Path.Combine(dir, "all.pdf"));
 
-        o.pdf.Cutting_Layouts = false;
-        Assert.True(new PDF_Writer().Export_to_PDF(dir, "nolayouts.pdf", "ENG", o, "", "1.0.0"));
+        PDF_and_PrintPanel panel = dialog.PDF_Panel.GetComponentInChildren<PDF_and_PrintPanel>();
+        panel.Cutting_Layouts_Toggle.isOn = false;
+        panel.CheckToggles();
+        dialog.IF.text = "nolayouts";
+        dialog.OK_Click();
         Assert.Equal(all - o.cutSheets.Count, Pages(Path.Combine(dir, "nolayouts.pdf")));
+        Play.Quit();
     }
 
     [Fact]
