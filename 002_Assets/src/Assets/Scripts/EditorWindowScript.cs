@@ -594,7 +594,7 @@ bool reDraw = false;
                 else if (i == ID){ Sn = Sn + GP.order.Snips[ID].nCutted; i = GP.order.Snips.Count; }
             }            
             
-            ActiveSheet = GetAS_forSnip(ID,NList);
+            ActiveSheet = -GetAS_forSnip(ID,NList);
             Debug.Log("Add Snip " + ActiveSheet);
             DrawPreviews();
             Debug.Log("Add Snip2 " + ActiveSheet);
