@@ -81,6 +81,7 @@ public static class Player
         // The layout editor: its containers are found by name, too; the prefabs of parts, free pieces, parts not placed, remnants' list.
         GameObject editor = Children((GameObject)Field(wm, "Editor_PAD_LAND").GetValue(wm), "EditSheetsContainer", "EditPartsContainer", "EditPartsScroll", "EditCombineButton");
         EditorWindowScript edit = editor.GetComponent<EditorWindowScript>();
+        editor.AddComponent<EditorSelection>();
         Field(edit, "ESContainer").SetValue(edit, editor.transform.Find("EditSheetsContainer").gameObject);
         Field(edit, "EPContainer").SetValue(edit, editor.transform.Find("EditPartsContainer").gameObject);
         Field(edit, "EPScroll").SetValue(edit, editor.transform.Find("EditPartsScroll").gameObject);
@@ -116,5 +117,16 @@ public static class Player
     static FieldInfo Field(object target, string name)
     {
         return target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+    }
+}
+
+// The layout editor's selection (the part to turn, the two free pieces to merge) is empty in the scene and set at
+// run time: on the window's Awake, after the stand-in has wired the editor, it is emptied again.
+public class EditorSelection : MonoBehaviour
+{
+    void Awake()
+    {
+        EditorWindowScript edit = GetComponent<EditorWindowScript>();
+        edit.SelectedPartView = edit.SnipFirstView = edit.SnipSecondView = null;
     }
 }
