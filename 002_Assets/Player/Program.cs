@@ -90,6 +90,12 @@ public static class Player
         Field(results, "_1SnipPrefab").SetValue(results, Prefab("1Snip", "1SnipText", "1SnipText2", "1SnipImage"));
         Field(results, "_2SnipsPrefab").SetValue(results, Prefab("2Snips", "1stSnipText", "2ndSnipText", "1stSnipText2", "2ndSnipText2",
             "1stSnipText3", "2ndSnipText3", "1stSnip", "2ndSnip"));
+        Field(results, "KDT_Window_Prefab").SetValue(results, PlayerLoop.Prefab("KDT", typeof(RectTransform), typeof(KDT_Script)));
+        // The parameters window's stock sheets window, whose script finds its rows' texts by name.
+        ParametersScript parameters = ((GameObject)Field(wm, "Parameters_PAD").GetValue(wm)).GetComponent<ParametersScript>();
+        GameObject sheets = PlayerLoop.Prefab("SelectSheet", typeof(RectTransform), typeof(SelectSheetScript));
+        Field(sheets.GetComponent<SelectSheetScript>(), "RowPrefab").SetValue(sheets.GetComponent<SelectSheetScript>(), Prefab("SheetRow", "_SSRLengthText", "_SSRWidthText"));
+        Field(parameters, "SelectSheetPrefab").SetValue(parameters, sheets);
         // The cutting view: the parts' script finds the view's size and edging fields by name.
         GameObject cut = Children((GameObject)Field(wm, "Cut_PAD").GetValue(wm), "CutLengthText", "CutWidthText",
             "EdgingL1", "EdgingL2", "EdgingW1", "EdgingW2", "SlotsL1", "SlotsL2", "SlotsW1", "SlotsW2");
@@ -101,6 +107,7 @@ public static class Player
         // The layout editor: its containers are found by name, too; the prefabs of parts, free pieces, parts not placed, remnants' list.
         GameObject editor = Children((GameObject)Field(wm, "Editor_PAD_LAND").GetValue(wm), "EditSheetsContainer", "EditPartsContainer", "EditPartsScroll", "EditCombineButton");
         EditorWindowScript edit = editor.GetComponent<EditorWindowScript>();
+        editor.AddComponent<EditorSelection>();
         Field(edit, "ESContainer").SetValue(edit, editor.transform.Find("EditSheetsContainer").gameObject);
         Field(edit, "EPContainer").SetValue(edit, editor.transform.Find("EditPartsContainer").gameObject);
         Field(edit, "EPScroll").SetValue(edit, editor.transform.Find("EditPartsScroll").gameObject);
@@ -187,5 +194,16 @@ public static class Player
     static FieldInfo Field(object target, string name)
     {
         return target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+    }
+}
+
+// The layout editor's selection (the part to turn, the two free pieces to merge) is empty in the scene and set at
+// run time: on the window's Awake, after the stand-in has wired the editor, it is emptied again.
+public class EditorSelection : MonoBehaviour
+{
+    void Awake()
+    {
+        EditorWindowScript edit = GetComponent<EditorWindowScript>();
+        edit.SelectedPartView = edit.SnipFirstView = edit.SnipSecondView = null;
     }
 }
