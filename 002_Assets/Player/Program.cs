@@ -136,12 +136,10 @@ public static class Player
                 Wire(wm, g.Field, name, toggle);
             }
         }
-        // The start window's language window, the parameters window's stock sheets window, the tables' rows
+        // The start window's language window, the tables' rows
         // (their toggles and name field tell the table which row is selected; the active row is set at run time).
         Type[] text = { typeof(Text) }, rowToggle = { typeof(Toggle), typeof(ToggleSelectScript) };
         Wire(wm, "StartWindow", "LNG_Window", Field(wm, "LNG_PAD").GetValue(wm));
-        Wire(wm, "Parameters_PAD", "SelectSheetPrefab", Field(wm, "Sheets_PAD").GetValue(wm));
-        Wire(wm, "Sheets_PAD", "RowPrefab", Prefab("SheetRow", "_SSRLengthText", "_SSRWidthText"));
         GameObject partsRow = Prefab("PartsRow", typeof(PartsRow_Script), ("Turn", rowToggle), ("AP", rowToggle), ("Name", new[] { typeof(InputField), typeof(InputFieldClickScript) }));
         partsRow.GetComponent<RectTransform>().sizeDelta = new Vector2(650, 30);
         PlayerLoop.LeaveEmpty(Wire(wm, "Parts_PAD_LAND", "RowPrefab", partsRow), "ActiveRow");
