@@ -43,8 +43,9 @@ public class LanguageTests
     {
         Assert.Equal("Меню", LNG.GetPhrase("k_menu", "RUS"));
         Assert.Equal("Menu", LNG.GetPhrase("k_menu", "ENG"));
-        Assert.False(Languages.GER_.ContainsKey("k_menu"));
+        Assert.False(LNG_TEMP.GER_.ContainsKey("k_menu"));
         Assert.Equal("Menu", LNG.GetPhrase("k_menu", "GER"));
+        Assert.Equal("Menu", Languages.GER_["k_menu"]);
         Assert.Equal("Anwenden", LNG.GetPhrase("k_apply", "GER"));
     }
 }
