@@ -47,9 +47,7 @@ public static class Player
     public static void Load()
     {
         PlayerLoop.LoadScene(BuildScene);
-        // What the scene leaves empty: WindowsManager's selection is set at run time.
         WindowsManager wm = GameObject.Find("GI").GetComponent<WindowsManager>();
-        wm.SelectedEditText = wm.SelectedInputField = wm.SelectedCheckBox = null;
         // The menu's toggles: one group that may be all off, each toggle showing its window.
         Toggle[] menu = { wm.MenuToggle, wm.ParamsToggle, wm.PartsToggle, wm.RemnantsToggle, wm.EdgingToggle, wm.ResultsToggle, wm.EditorToggle };
         ToggleGroup group = GameObject.Find("LeftMenu").AddComponent<ToggleGroup>();
@@ -75,6 +73,8 @@ public static class Player
             typeof(SpritesLib), typeof(KeyboardScript), typeof(WindowsManager), typeof(StartApp_Script));
         new GameObject("MSF", typeof(MSF)).GetComponent<MSF>().TrialPrefab = PlayerLoop.Prefab("Trial_PAD", typeof(RectTransform), typeof(TestMode_Script));
         WindowsManager wm = gi.GetComponent<WindowsManager>();
+        // What the scene leaves empty: the selections are set at run time.
+        PlayerLoop.LeaveEmpty(wm, "SelectedEditText", "SelectedInputField", "SelectedCheckBox");
         foreach (var w in Windows)
             Field(wm, w.Field).SetValue(wm, PlayerLoop.Prefab(w.Field, typeof(RectTransform), w.Script));
         wm.AutoCutPrefab = PlayerLoop.Prefab("AutoCut", typeof(RectTransform), typeof(AutoCutScript), typeof(CutWindowScript));
@@ -107,7 +107,7 @@ public static class Player
         // The layout editor: its containers are found by name, too; the prefabs of parts, free pieces, parts not placed, remnants' list.
         GameObject editor = Children((GameObject)Field(wm, "Editor_PAD_LAND").GetValue(wm), "EditSheetsContainer", "EditPartsContainer", "EditPartsScroll", "EditCombineButton");
         EditorWindowScript edit = editor.GetComponent<EditorWindowScript>();
-        editor.AddComponent<EditorSelection>();
+        PlayerLoop.LeaveEmpty(edit, "SelectedPartView", "SnipFirstView", "SnipSecondView");
         Field(edit, "ESContainer").SetValue(edit, editor.transform.Find("EditSheetsContainer").gameObject);
         Field(edit, "EPContainer").SetValue(edit, editor.transform.Find("EditPartsContainer").gameObject);
         Field(edit, "EPScroll").SetValue(edit, editor.transform.Find("EditPartsScroll").gameObject);
@@ -192,16 +192,5 @@ public static class Player
     static FieldInfo Field(object target, string name)
     {
         return target.GetType().GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-    }
-}
-
-// The layout editor's selection (the part to turn, the two free pieces to merge) is empty in the scene and set at
-// run time: on the window's Awake, after the stand-in has wired the editor, it is emptied again.
-public class EditorSelection : MonoBehaviour
-{
-    void Awake()
-    {
-        EditorWindowScript edit = GetComponent<EditorWindowScript>();
-        edit.SelectedPartView = edit.SnipFirstView = edit.SnipSecondView = null;
     }
 }
