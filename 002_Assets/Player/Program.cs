@@ -70,7 +70,7 @@ public static class Player
         new GameObject("SC_Lib", typeof(Default_Values));
 
         GameObject gi = new GameObject("GI", typeof(GlobalParameters), typeof(IOScript), typeof(AutoSaveScript),
-            typeof(SpritesLib), typeof(KeyboardScript), typeof(WindowsManager), typeof(StartApp_Script));
+            typeof(SpritesLib), typeof(KeyboardScript), typeof(WindowsManager), typeof(StartApp_Script), typeof(StartTestScript));
         new GameObject("MSF", typeof(MSF)).GetComponent<MSF>().TrialPrefab = PlayerLoop.Prefab("Trial_PAD", typeof(RectTransform), typeof(TestMode_Script));
         WindowsManager wm = gi.GetComponent<WindowsManager>();
         // What the scene leaves empty: the selections are set at run time.

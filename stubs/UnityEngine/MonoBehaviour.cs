@@ -320,6 +320,8 @@ namespace UnityEngine
         {
             Application._quitCode = null;
             PlayerPrefs._prefs = null;
+            // HttpClient's https requests (the vendor's) go through the vendor server as their proxy.
+            Environment.SetEnvironmentVariable("https_proxy", Application.Setting("UNITY_VENDOR_SERVER", null));
             Scene.Loading = true;
             try { build(); }
             finally { Scene.Loading = false; }

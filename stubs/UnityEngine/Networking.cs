@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity itself): UnityWebRequest doing real HTTP on a background task.
 // A host ending in ".example" (the vendor's) goes to the setting UNITY_VENDOR_SERVER; without it such a request fails with a connection error.
+// (HttpClient, which the scripts call directly, has that setting as its https proxy: PlayerLoop.LoadScene.)
 using System;
 using System.Collections.Generic;
 using System.IO;
