@@ -41,16 +41,16 @@ public class FileClickScript : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (lastClickTime >= 0 && Time.time - lastClickTime < Constants.DOUBLECLICK_DELAY)
-        {
-            lastClickTime = -1f;
-            _DoubleClick?.Invoke(this, FileNameText.text);
-        }
-        else
-        {
-            lastClickTime = Time.time;
-            _OneClick?.Invoke(this, FileNameText.text);
-        }
+        if (IsDoubleClick(ref lastClickTime)) _DoubleClick?.Invoke(this, FileNameText.text);
+        else _OneClick?.Invoke(this, FileNameText.text);
         Selected = true;
+    }
+
+    // A click within Constants.DOUBLECLICK_DELAY of the one before is a double click (the next click starts anew).
+    internal static bool IsDoubleClick(ref float lastClickTime)
+    {
+        bool isDouble = lastClickTime >= 0 && Time.time - lastClickTime < Constants.DOUBLECLICK_DELAY;
+        lastClickTime = isDouble ? -1f : Time.time;
+        return isDouble;
     }
 }

@@ -27,15 +27,7 @@ public class FolderClickScript : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (lastClickTime >= 0 && Time.time - lastClickTime < Constants.DOUBLECLICK_DELAY)
-        {
-            lastClickTime = -1f;
-            _DoubleClick?.Invoke(this, Path.Combine(_path, _folderName));
-        }
-        else
-        {
-            lastClickTime = Time.time;
-            _OneClick?.Invoke(this, _folderName);
-        }
+        if (FileClickScript.IsDoubleClick(ref lastClickTime)) _DoubleClick?.Invoke(this, Path.Combine(_path, _folderName));
+        else _OneClick?.Invoke(this, _folderName);
     }
 }

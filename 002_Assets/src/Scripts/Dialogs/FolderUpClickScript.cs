@@ -21,15 +21,7 @@ public class FolderUpClickScript : MonoBehaviour, IPointerClickHandler
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (lastClickTime >= 0 && Time.time - lastClickTime < Constants.DOUBLECLICK_DELAY)
-        {
-            lastClickTime = -1f;
-            _DoubleClick?.Invoke(this, Directory.GetParent(_path.TrimEnd(Path.DirectorySeparatorChar)).FullName);
-        }
-        else
-        {
-            lastClickTime = Time.time;
-            _OneClick?.Invoke(this, null);
-        }
+        if (FileClickScript.IsDoubleClick(ref lastClickTime)) _DoubleClick?.Invoke(this, Directory.GetParent(_path.TrimEnd(Path.DirectorySeparatorChar)).FullName);
+        else _OneClick?.Invoke(this, null);
     }
 }
