@@ -5,7 +5,7 @@
 //        -> {"version": ..., "build": ...}
 //   POST /wp-json/vendor/v1/get-pricing/  {"subsId": id, "lifeId": id}
 //        -> {"subs_sale_price", "subs_tax", "life_sale_price", "life_tax", "currency"}, or {"error": ...} for an unknown id
-// With --cert it is also the proxy (http_proxy=http://127.0.0.1:PORT) for https: a CONNECT to any host is
+// With --cert it is also the proxy (https_proxy=http://127.0.0.1:PORT) for https: a CONNECT to any host is
 // answered by this server itself, over TLS with that certificate (which the client must trust).
 // Stops when stdin closes, on Ctrl-C, or after N seconds when --seconds N is given.
 using System;
@@ -71,14 +71,14 @@ public static class VendorServer
     // The request line's method and target; the body as its Content-Length gives.
     static string[] ReadRequest(Stream stream, out byte[] body)
     {
-        List<byte> head = new List<byte>();
-        while (head.Count < 4 || Encoding.ASCII.GetString(head.GetRange(head.Count - 4, 4).ToArray()) != "\r\n\r\n")
+        string head = "";
+        while (!head.EndsWith("\r\n\r\n", StringComparison.Ordinal))
         {
             int b = stream.ReadByte();
             if (b < 0) throw new EndOfStreamException("connection closed in the request");
-            head.Add((byte)b);
+            head += (char)b;
         }
-        string[] lines = Encoding.ASCII.GetString(head.ToArray()).Split(new[] { "\r\n" }, StringSplitOptions.None);
+        string[] lines = head.Split(new[] { "\r\n" }, StringSplitOptions.None);
         int length = 0;
         foreach (string line in lines)
             if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)) length = int.Parse(line.Substring(15).Trim());
