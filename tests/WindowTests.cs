@@ -30,4 +30,29 @@ public class WindowTests
         Assert.Equal(6000, gp.order.Parts[0].Length_U);
         Play.Quit();
     }
+
+    [Fact]
+    public void SettingsWindow_FromTheMenu_AppliesUnitsAndLanguage_ShowsAWrongFolderRed_AndItsResetGivesTheNextStartDefaults()
+    {
+        string persistent = Play.NewDir();
+        GlobalParameters gp = Play.Start(persistent).GetComponent<GlobalParameters>();
+        string lng = gp.LNG;
+        gp.Set_Order(Orders.Make("2800", "2070", "4", "10"), persistent, "");
+        gp.GetComponent<WindowsManager>().ChangeWindow(14);
+        Play.Steps(2);
+        AppSettingsScript settings = Object.FindObjectOfType<AppSettingsScript>();
+        settings.DI_T.isOn = true;
+        settings.Units_Apply();
+        settings.RUS_T.isOn = true;
+        settings.LNG_Apply_Click();
+        Assert.Equal(Constants.UNITS_DECIMAL_INCHES, gp.order.parameters.Units);
+        Assert.Equal("RUS", gp.LNG);
+        settings.Projects_IF.text = "/no/such/folder";
+        settings.IF_Projects_EndEdit();
+        Assert.Equal(Color.red, settings.Projects_IF.GetComponent<Text>().color);
+        settings.ClearOptions();
+        Play.Quit();
+        Assert.Equal(lng, Play.Start(persistent).GetComponent<GlobalParameters>().LNG);
+        Play.Quit();
+    }
 }

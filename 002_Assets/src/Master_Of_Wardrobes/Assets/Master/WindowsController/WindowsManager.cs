@@ -358,6 +358,7 @@ public class WindowsManager : MonoBehaviour
     {        
                 
         Active_Menu = FileMenu_PAD;
+        Active_AppOptions = AppOptions_PAD;
         Active_FileDialog = FileDialog_PAD;            
         Active_Parameters = Parameters_PAD;
         Active_Sheets = Sheets_PAD;
@@ -775,6 +776,8 @@ public class WindowsManager : MonoBehaviour
                     }
                 case 14:  //Настройки
                     {
+                        Window = Instantiate(Active_AppOptions);
+                        this.OnOffMenu(false);
                         break;
                     }
                 case 15:  //Задание приема

@@ -659,7 +659,7 @@ public class AppSettingsScript : MonoBehaviour
             Projects_IF.gameObject.GetComponent<Text>().color = Color.black;
             return;
         }
-        Projects_IF.gameObject.GetComponent<Text>().color = Color.black;
+        Projects_IF.gameObject.GetComponent<Text>().color = Color.red;
     }
     public void Projects_Observe()
     {
@@ -677,6 +677,6 @@ public class AppSettingsScript : MonoBehaviour
     }
     public void ClearOptions()
     {
-
+        PlayerPrefs.SetInt("RESET_APP", 678);
     }
 }
