@@ -51,5 +51,6 @@ public class DeviceScript : MonoBehaviour {
 	}
 
 	public void OKClick() {
+		GameObject.Find("GI").GetComponent<WindowsManager>().ShowWindow(1);
 	}
 }
