@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
 using Xunit;
@@ -67,6 +69,29 @@ public class ProjectFileTests
         Assert.False(io.Check_is_File_Existed(folder, "a.sct"));
         Assert.True(io.DeleteFolder(folder, out error));
         Assert.False(Directory.Exists(folder));
+        Play.Quit();
+    }
+
+    [Fact]
+    public void InchProject_OpenedInAMillimetreSession_GivesTheStockSheetsInInches()
+    {
+        Order inch = Orders.Make("96", "48", "0.125", "0");
+        inch.parameters.Units = Constants.UNITS_DECIMAL_INCHES;
+        string dir = Play.NewDir();
+        CommandLineTests.SaveProject(inch, dir, "inch.sct");
+        GameObject gi = Play.Start();
+        GlobalParameters gp = gi.GetComponent<GlobalParameters>();
+        gp.Sheets = new List<Sheet> { new Sheet("2440", "1830") };
+        gi.GetComponent<WindowsManager>().ChangeWindow(12);
+        Play.Steps(2);
+        NewDialogScript dialog = Object.FindObjectOfType<NewDialogScript>();
+        dialog.ActivePathText.text = dir;
+        dialog.ChangeDropDownValue();
+        Play.Steps(2);
+        dialog.FileContainer.GetComponentsInChildren<FileClickScript>().First(r => r.FileNameText.text == "inch.sct").OnPointerClick(null);
+        dialog.OK_Click();
+        Assert.Equal(Constants.UNITS_DECIMAL_INCHES, gp.order.parameters.Units);
+        Assert.Equal("96.063", gp.Sheets[0]._length);
         Play.Quit();
     }
 }

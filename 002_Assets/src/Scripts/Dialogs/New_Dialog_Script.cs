@@ -840,7 +840,7 @@ public class NewDialogScript : MonoBehaviour
                 {
                     if (_order.parameters.Units != GP.order.parameters.Units)
                     {
-                        Sk_Utils.ChangeUnits(_order, GP.Sheets, _order.parameters.Units, out GP.Sheets);
+                        Sk_Utils.ChangeUnits(_order, GP.Sheets, _order.parameters.Units, out GP.Sheets, GP.order.parameters.Units);
                     }
 
 

@@ -215,7 +215,7 @@ public class StartApp_Script : MonoBehaviour
 
             if (order.parameters.Units != GP.order.parameters.Units)
             {
-                Sk_Utils.ChangeUnits(order, GP.Sheets, (int)order.parameters.Units, out GP.Sheets);
+                Sk_Utils.ChangeUnits(order, GP.Sheets, (int)order.parameters.Units, out GP.Sheets, GP.order.parameters.Units);
             }
             GP.Set_Order(order, Path.GetDirectoryName(path), Path.GetFileName(path));
             WM.ShowWindow(2);

@@ -125,8 +125,9 @@ public static class Sk_Utils
 
     /// <summary>
     /// Перевод заказа и списка листов в другие единицы. При смене системы (метрическая/дюймы) меняется U, карты раскроя сбрасываются.
+    /// Листы - в единицах открытого заказа (sheetsUnits, GP.order), по умолчанию - в единицах заказа o.
     /// </summary>
-    public static void ChangeUnits(Order o, List<Sheet> Sheets, int newUnits, out List<Sheet> newSheets)
+    public static void ChangeUnits(Order o, List<Sheet> Sheets, int newUnits, out List<Sheet> newSheets, int? sheetsUnits = null)
     {
         int oldUnits = o.parameters.Units;
         Parameters P = o.parameters;
@@ -134,7 +135,7 @@ public static class Sk_Utils
         newSheets = new List<Sheet>();
         for (int i = 0; i < Sheets.Count; i++)
         {
-            newSheets.Add(new Sheet(ConvertString(Sheets[i]._length, oldUnits, newUnits), ConvertString(Sheets[i]._width, oldUnits, newUnits)));
+            newSheets.Add(new Sheet(ConvertString(Sheets[i]._length, sheetsUnits ?? oldUnits, newUnits), ConvertString(Sheets[i]._width, sheetsUnits ?? oldUnits, newUnits)));
         }
         if (oldUnits == newUnits) return;
 
