@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity itself): UnityEngine.UI components as plain state with their events.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
@@ -121,6 +122,13 @@ namespace UnityEngine.UI
         public void ActivateInputField()
         {
             if (!isActiveAndEnabled || !interactable) return;
+            StartCoroutine(Activate());
+        }
+        // as in Unity: the field is focused and selected on the next frame
+        IEnumerator Activate()
+        {
+            yield return null;
+            if (_focused || !isActiveAndEnabled) yield break;
             _focused = true;
             EventSystem.current.SetSelectedGameObject(gameObject);
         }
