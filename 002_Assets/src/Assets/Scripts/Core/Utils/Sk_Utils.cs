@@ -31,6 +31,7 @@ public static class Sk_Utils
 
     public static int GetSize_in_U(string Size, int Units)
     {
+        if (string.IsNullOrEmpty(Size)) return 0;
         return Core_Utils.GetSize_in_U(Size, GetUnits(Units));
     }
 
@@ -87,14 +88,16 @@ public static class Sk_Utils
     /// </summary>
     public static int CheckString(string Size, int Units, int MaxLimit_U)
     {
-        Size = Core_Utils.Check_Size(Size, GetUnits(Units), MaxLimit_U, out SIZE_ERRORS Error);
+        Core_Utils.Check_Size(Size, GetUnits(Units), MaxLimit_U, out SIZE_ERRORS Error);
         switch (Error)
         {
             case SIZE_ERRORS.SIZE_IS_EMPTY_OR_NULL: return Constants.SIZE_EMPTY;
             case SIZE_ERRORS.INVALID_SIZE: return Constants.SIZE_ERROR;
             case SIZE_ERRORS.SIZE_IS_BIGGER: return Constants.SIZE_BIG;
         }
-        return GetSize_in_U(Size, Units) > 0 ? Constants.SIZE_OK : Constants.SIZE_NULL;
+        int Size_U; // строка как введена (её и читают вызывающие)
+        try { Size_U = GetSize_in_U(Size, Units); } catch { return Constants.SIZE_ERROR; }
+        return Size_U > 0 ? Constants.SIZE_OK : Size_U == 0 ? Constants.SIZE_NULL : Constants.SIZE_ERROR;
     }
 
     /// <summary>
