@@ -965,7 +965,7 @@ public class PartsWindowScript : MonoBehaviour
             all_message += N_mesage + "\n";
         if (ErrorExist)
             all_message += Err_mesage;
-        if (!EmptyExist && !BigSizeExist && !ErrorExist)
+        if (!EmptyExist && !BigSizeExist && !ErrorExist && !NullSizeExist)
         {
             res = true;
             //Trigger change parts wheither length or width or amount after finish editing
