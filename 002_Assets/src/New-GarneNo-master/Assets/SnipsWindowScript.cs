@@ -637,19 +637,19 @@ public class SnipsWindowScript : MonoBehaviour
             Text WC = GameObject.Find("WRowS" + i.ToString()).GetComponent<Text>();
             Text Amo = GameObject.Find("ARowS" + i.ToString()).GetComponent<Text>();
 
-            if(LC.text.IndexOf(".") == LC.text.Length-1)
+            if(LC.text != "" && LC.text.IndexOf(".") == LC.text.Length-1)
             {
                 LC.text = LC.text.Remove(LC.text.IndexOf("."), 1);
             }
-            if(LC.text.IndexOf("_") == LC.text.Length-1)
+            if(LC.text != "" && LC.text.IndexOf("_") == LC.text.Length-1)
             {
                 LC.text = LC.text.Remove(LC.text.IndexOf("_"), 1);
             }
-            if(WC.text.IndexOf(".") == WC.text.Length-1)
+            if(WC.text != "" && WC.text.IndexOf(".") == WC.text.Length-1)
             {
                 WC.text = WC.text.Remove(WC.text.IndexOf("."), 1);
             }
-            if(WC.text.IndexOf("_") == WC.text.Length-1)
+            if(WC.text != "" && WC.text.IndexOf("_") == WC.text.Length-1)
             {
                 WC.text = WC.text.Remove(WC.text.IndexOf("_"), 1);
             }
