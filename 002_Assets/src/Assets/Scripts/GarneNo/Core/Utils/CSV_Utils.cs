@@ -57,6 +57,7 @@ namespace GarneNo.Core.Utils
 					globcount++;
 					tbl.Rows.Add(row);
 				}
+				foreach (XLS_Row r in tbl.Rows) while (r.Cells.Count < curCount) r.Cells.Add(new XLS_Cell());
 				tbl.RowsCount = globcount;
 				tbl.ColumnsCount = curCount;
 				tbl.ColumnsWidth = new float[curCount];
