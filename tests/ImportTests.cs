@@ -35,7 +35,9 @@ public class ImportTests
                 if (Rows[i][j] is double) row.CreateCell(j).SetCellValue((double)Rows[i][j]); else row.CreateCell(j).SetCellValue((string)Rows[i][j]);
         }
         using (var fs = File.Create(Path.Combine(dir, "parts.xls"))) wb.Write(fs);
-        File.WriteAllLines(Path.Combine(dir, "parts.csv"), Rows.Select(r => string.Join(";", r.Select(v => System.Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)))));
+        var csv = Rows.Select(r => string.Join(";", r.Select(v => System.Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture)))).ToList();
+        csv.Insert(2, ""); // a blank line
+        File.WriteAllLines(Path.Combine(dir, "parts.csv"), csv);
         File.WriteAllLines(Path.Combine(dir, "p100.txt"), new[] { "Side\t720\t—\t560\t=\t16\t2\tOak", "Shelf\t764\t\t540\t—\t18\t3\tWhite", "junk line" });
     }
 

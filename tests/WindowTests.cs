@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -28,6 +29,84 @@ public class WindowTests
         Assert.True(parts.ReadParts());
         Assert.Equal(new[] { "600x400x2", "1000x400x1" }, gp.order.Parts.ConvertAll(p => p._length + "x" + p._width + "x" + p.Amount));
         Assert.Equal(6000, gp.order.Parts[0].Length_U);
+        Play.Quit();
+    }
+
+    [Fact]
+    public void Tables_ClickedCell_MakesItsRowTheActiveRow()
+    {
+        GameObject gi = Play.Start();
+        GlobalParameters gp = gi.GetComponent<GlobalParameters>();
+        Order o = Orders.Make("2800", "2070", "4", "10", ("100", "100", 1, true), ("200", "100", 1, true), ("300", "100", 1, true));
+        foreach (string l in new[] { "1000", "900", "800" }) Orders.AddSnip(o, l, "500", 1);
+        gp.Set_Order(o, Play.NewDir(), "");
+        WindowsManager wm = gi.GetComponent<WindowsManager>();
+        wm.ChangeWindow(Constants.SNIPS_WINDOW);
+        Play.Steps(2);
+        SnipsWindowScript snips = Object.FindObjectOfType<SnipsWindowScript>();
+        GameObject.Find("WRowS2").GetComponent<EditTextSelect>().OnClick();
+        snips.DeleteRow();
+        Assert.True(snips.ReadSnips());
+        Assert.Equal(new[] { "1000", "800" }, gp.order.Snips.Select(s => s._length));
+        wm.ChangeWindow(Constants.PARTS_WINDOW);
+        Play.Steps(2);
+        PartsWindowScript parts = Object.FindObjectOfType<PartsWindowScript>();
+        GameObject.Find("LRow1").GetComponent<EditTextSelect>().OnClick();
+        parts.DeleteRow();
+        GameObject.Find("NamePartRow0").GetComponent<InputField>().Select();
+        parts.InsertRow();
+        Play.Steps(2);
+        Assert.Equal(new[] { "100", "", "300" }, Enumerable.Range(0, 3).Select(i => GameObject.Find("LRow" + i).GetComponent<Text>().text));
+        Play.Quit();
+    }
+
+    [Fact]
+    public void Windows_RefuseEmptyZeroAndWrongSizes_OrderUnchanged()
+    {
+        GameObject gi = Play.Start();
+        GlobalParameters gp = gi.GetComponent<GlobalParameters>();
+        Order o = Orders.Make("2800", "2070", "4", "10");
+        for (int i = 0; i < 8; i++) Orders.AddPart(o, "100", "100", 1, true);
+        Orders.AddSnip(o, "1000", "500", 1);
+        gp.Set_Order(o, Play.NewDir(), "");
+        WindowsManager wm = gi.GetComponent<WindowsManager>();
+        System.Func<string> warned = () => { WarningScript w = Object.FindObjectOfType<WarningScript>(); w.OKClick(); return w.Message.text; };
+        wm.ChangeWindow(Constants.SNIPS_WINDOW);
+        Play.Steps(2);
+        GameObject.Find("LRowS1").GetComponent<Text>().text = "";
+        Assert.False(Object.FindObjectOfType<SnipsWindowScript>().ReadSnips());
+        Assert.Equal("There are empty cells!\n", warned());
+        Assert.Equal("1000", gp.order.Snips[0]._length);
+        GameObject.Find("LRowS1").GetComponent<Text>().text = "1000";
+        foreach (string typed in new[] { "28O0", "-2800" })
+        {
+            wm.ChangeWindow(2);
+            Play.Steps(2);
+            Object.FindObjectOfType<ParametersScript>().ListLength.text = typed;
+            Assert.False(Object.FindObjectOfType<ParametersScript>().ReadParameters());
+            Assert.Equal("Error reading sizes!", warned());
+            Object.FindObjectOfType<ParametersScript>().ListLength.text = "2800";
+            wm.ChangeWindow(Constants.RESULT_WINDOW);
+            Play.Steps(2);
+            Object.FindObjectOfType<ResultsStartScript>().LLText.text = typed;
+            Object.FindObjectOfType<ResultsStartScript>().OKClick_MultiThreads();
+            Assert.Equal("Error reading sizes!", warned());
+            Assert.Null(GameObject.Find("PleaseWaitWindow"));
+            Object.FindObjectOfType<ResultsStartScript>().CancelClick();
+        }
+        wm.ChangeWindow(Constants.PARTS_WINDOW);
+        Play.Steps(2);
+        PartsWindowScript parts = Object.FindObjectOfType<PartsWindowScript>();
+        GameObject.Find("LRow0").GetComponent<Text>().text = "0";
+        Assert.False(parts.ReadParts());
+        Assert.Equal("Size cannot be zero!\n", warned());
+        GameObject.Find("LRow0").GetComponent<Text>().text = "100";
+        parts.AddRow();
+        Play.Steps(1);
+        Assert.False(parts.ReadParts());
+        Assert.Equal("There are empty cells!\n", warned());
+        Assert.Equal(Enumerable.Repeat("100", 8), gp.order.Parts.Select(p => p._length));
+        Assert.Equal(28000, gp.order.parameters.ListLength_U);
         Play.Quit();
     }
 }
