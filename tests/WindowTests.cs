@@ -102,6 +102,9 @@ public class WindowTests
         Assert.False(Object.FindObjectOfType<SnipsWindowScript>().ReadSnips());
         Assert.Equal("There are empty cells!\n", warned());
         Assert.Equal("1000", gp.order.Snips[0]._length);
+        GameObject.Find("LRowS1").GetComponent<Text>().text = "0";
+        Assert.False(Object.FindObjectOfType<SnipsWindowScript>().ReadSnips());
+        Assert.Equal("Size cannot be zero!\n", warned());
         GameObject.Find("LRowS1").GetComponent<Text>().text = "1000";
         foreach (string typed in new[] { "28O0", "-2800" })
         {

@@ -748,7 +748,7 @@ public class SnipsWindowScript : MonoBehaviour
             w = w + error;
         }
 
-        if((EmptyExist == false) && (BigSizeExist == false)  && (ErrorExist == false)){
+        if((EmptyExist == false) && (BigSizeExist == false)  && (ErrorExist == false) && (NullSizeExist == false)){
             status = true;
             GP.order.ChangeSnips = CheckEdited(snips);
             if(GP.order.ChangeSnips){
