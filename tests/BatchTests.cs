@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using OfficeOpenXml;
 using Xunit;
 
 public class BatchTests
@@ -23,5 +24,22 @@ public class BatchTests
         Assert.Equal(Constants.FILE_DOES_NOT_EXIST, Play.Run(Play.NewDir(), "\"" + Path.Combine(dir, "none.sct") + "\" -auto -xls -pdf", out output));
         File.WriteAllText(Path.Combine(dir, "junk.sct"), "junk");
         Assert.Equal(Constants.ERROR_ON_READING_FILE, Play.Run(Play.NewDir(), "\"" + Path.Combine(dir, "junk.sct") + "\" -auto -xls -pdf", out output));
+    }
+
+    [Fact]
+    public void Auto_CutsAPartThatFitsOnlyARemnant_AndTheReportMarksAPartNotPlaced()
+    {
+        string dir = Play.NewDir();
+        Order o = Orders.Make("2440", "1220", "4", "10", ("2600", "1300", 1, false), ("3000", "1600", 1, false));
+        o.parameters.SnipsCutFirst = true;
+        Orders.AddSnip(o, "2800", "1500", 1);
+        string output;
+        Assert.Equal(Constants.NO_ERRORS, Play.Run(Play.NewDir(), "\"" + CommandLineTests.SaveProject(o, dir, "rest.sct") + "\" -auto -xls", out output));
+        using (var p = new ExcelPackage(new FileInfo(Path.Combine(dir, "rest.xlsx"))))
+        {
+            ExcelWorksheet coords = p.Workbook.Worksheets["Coords"];
+            // Part1 cut from remnant 1; Part2 (bigger than the sheet and the remnant) on sheet -1: not placed
+            Assert.Equal(new[] { 1, 1, -1 }, new[] { coords.Cells[5, 6], coords.Cells[5, 11], coords.Cells[6, 10] }.Select(c => System.Convert.ToInt32(c.Value)));
+        }
     }
 }

@@ -8,7 +8,7 @@ namespace OldModel
     public static class AlgUtils
     {
         //детали, которые еще не уложены, в размере для пилы; деталь больше листа без двух отступов не режется
-        //(циклы раскроя проверяют лист без одного отступа, раскрой листа снимает два)
+        //(циклы раскроя проверяют лист без одного отступа, раскрой листа снимает два), если не входит и в обрезок на складе
         public static List<CPart> ConvertParts_to_CParts(Order o, List<Part> parts)
         {
             List<CPart> cparts = new List<CPart>();
@@ -19,6 +19,13 @@ namespace OldModel
                 CPart cp = new CPart();
                 parts[i].GetSize_withProcessing_U(o, out cp.L, out cp.W);
                 bool fit = (L >= cp.L && W >= cp.W) || (parts[i].Turn && L >= cp.W && W >= cp.L);
+                //обрезки режутся первыми: деталь, которая входит в неразрезанный обрезок (размер как в GetNextRemain)
+                foreach (Snip s in o.Snips)
+                {
+                    int sL = s.Length_U - o.parameters.Padding_U * (s.offcut ? 2 : 1), sW = s.Width_U - o.parameters.Padding_U * (s.offcut ? 2 : 1);
+                    if (o.parameters.SnipsCutFirst && s.nCutted < s.Amount && ((sL >= cp.L && sW >= cp.W) || (parts[i].Turn && sL >= cp.W && sW >= cp.L)))
+                        fit = true;
+                }
                 if (parts[i].nPlased < parts[i].Amount && fit)
                 {
                     cp.Qty = parts[i].Amount - parts[i].nPlased;

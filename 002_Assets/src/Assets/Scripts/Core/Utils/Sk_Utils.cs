@@ -335,8 +335,8 @@ public static class Sk_Utils
             p.nPlased = 0;
             foreach (Coord c in p.Coords)
             {
-                c.list = 0;
-                c.nlist = 0;
+                c.list = -1;
+                c.nlist = -1;
                 c.X = -1;
                 c.Y = -1;
                 c.isTurn = false;
