@@ -73,6 +73,8 @@ public static class Player
             typeof(SpritesLib), typeof(KeyboardScript), typeof(WindowsManager), typeof(StartApp_Script), typeof(StartTestScript));
         new GameObject("MSF", typeof(MSF)).GetComponent<MSF>().TrialPrefab = PlayerLoop.Prefab("Trial_PAD", typeof(RectTransform), typeof(TestMode_Script));
         WindowsManager wm = gi.GetComponent<WindowsManager>();
+        // The windows' parent is the scene's "Fon", where the scripts look for them (the small parameters window, the parts window).
+        wm.Fon = canvas.transform.Find("Fon").gameObject;
         // What the scene leaves empty: the selections are set at run time.
         PlayerLoop.LeaveEmpty(wm, "SelectedEditText", "SelectedInputField", "SelectedCheckBox");
         foreach (var w in Windows)
@@ -91,6 +93,24 @@ public static class Player
         Field(results, "_2SnipsPrefab").SetValue(results, Prefab("2Snips", "1stSnipText", "2ndSnipText", "1stSnipText2", "2ndSnipText2",
             "1stSnipText3", "2ndSnipText3", "1stSnip", "2ndSnip"));
         Field(results, "KDT_Window_Prefab").SetValue(results, PlayerLoop.Prefab("KDT", typeof(RectTransform), typeof(KDT_Script)));
+        // The DXF window: its script on the window's child (its Close destroys the parent), the radio toggles in their groups.
+        GameObject dxf = Prefab("DXF", null, ("DXF_Window", new[] { typeof(RectTransform), typeof(DXF_Script) }));
+        DXF_Script dxfScript = dxf.transform.GetChild(0).GetComponent<DXF_Script>();
+        foreach (string toggles in new[] { "Left_Top_T Left_Bottom_T Right_Top_T Right_Bottom_T", "Axis_X_T Axis_Y_T", "Protiv_chas_T Po_chas_T" })
+            Group(dxfScript, toggles);
+        // The parts layer is on (its Start turns it off when it was saved off).
+        dxfScript.PartsT = Child(dxfScript.gameObject, "PartsT", typeof(Toggle)).GetComponent<Toggle>();
+        dxfScript.PartsT.isOn = true;
+        Field(results, "DXF_Window_Prefab").SetValue(results, dxf);
+        // The file dialog's PDF panel, whose preview window holds the preview (with its page prefab) and the panel's options.
+        GameObject pdfPanel = Child(((GameObject)Field(wm, "FileDialog_PAD").GetValue(wm)), "PDF_Panel", typeof(PDF_and_PrintPanel));
+        Wire(wm, "FileDialog_PAD", "PDF_Panel", pdfPanel);
+        GameObject pdfPreview = Prefab("PDF_Preview", typeof(PDF_Preview_Window_Script), ("Preview", new[] { typeof(PDF_Preview_Script) }), ("Options", new[] { typeof(PDF_and_PrintPanel) }));
+        pdfPreview.GetComponent<PDF_Preview_Window_Script>().Preview.PreviewPrefab = Prefab("PagePreview", typeof(Toggle), ("Background", new[] { typeof(Image) }),
+            ("Label", new[] { typeof(Text) }), ("Page", new[] { typeof(Image) }));
+        pdfPanel.GetComponent<PDF_and_PrintPanel>().PreviewPrefab = pdfPreview;
+        // The parts window's small parameters window.
+        Wire(wm, "Parts_PAD_LAND", "SmallParamsPrefab", PlayerLoop.Prefab("SmallParams", typeof(RectTransform), typeof(SmallParametersScript)));
         // The parameters window's stock sheets window, whose script finds its rows' texts by name.
         ParametersScript parameters = ((GameObject)Field(wm, "Parameters_PAD").GetValue(wm)).GetComponent<ParametersScript>();
         GameObject sheets = PlayerLoop.Prefab("SelectSheet", typeof(RectTransform), typeof(SelectSheetScript));
@@ -127,15 +147,7 @@ public static class Player
         Field(edit, "PV_Prefab").SetValue(edit, preview);
         // The windows' toggle groups.
         foreach (var g in Groups)
-        {
-            ToggleGroup group = Child((GameObject)Field(wm, g.Field).GetValue(wm), "ToggleGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
-            foreach (string name in g.Toggles.Split(' '))
-            {
-                Toggle toggle = Child(group.gameObject, name, typeof(Toggle)).GetComponent<Toggle>();
-                toggle.group = group;
-                Wire(wm, g.Field, name, toggle);
-            }
-        }
+            Group(((GameObject)Field(wm, g.Field).GetValue(wm)).GetComponent<MonoBehaviour>(), g.Toggles);
         // The start window's language window, the tables' rows
         // (their toggles and name field tell the table which row is selected; the active row is set at run time).
         Type[] text = { typeof(Text) }, rowToggle = { typeof(Toggle), typeof(ToggleSelectScript) };
@@ -153,6 +165,18 @@ public static class Player
         MonoBehaviour script = ((GameObject)Field(wm, window).GetValue(wm)).GetComponent<MonoBehaviour>();
         Field(script, field).SetValue(script, value);
         return script;
+    }
+
+    // The toggles of one ToggleGroup under the script's object, given to its fields of their names.
+    static void Group(MonoBehaviour script, string toggles)
+    {
+        ToggleGroup group = Child(script.gameObject, "ToggleGroup", typeof(ToggleGroup)).GetComponent<ToggleGroup>();
+        foreach (string name in toggles.Split(' '))
+        {
+            Toggle toggle = Child(group.gameObject, name, typeof(Toggle)).GetComponent<Toggle>();
+            toggle.group = group;
+            Field(script, name).SetValue(script, toggle);
+        }
     }
 
     // A prefab whose script finds its children by name.
