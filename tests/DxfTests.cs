@@ -31,8 +31,18 @@ public class DxfTests
     public void Dxf_OfEachPattern_HasThePartsAtTheirPlaces_AndTheCuts(StartingPoint corner)
     {
         Order o = CuttingTests.Cut(Orders.Make("2800", "2070", "4", "10", ("1200", "700", 3, true), ("600", "400", 5, true)));
-        string dir = Play.NewDir(), error;
-        Assert.True(new DXF_Writer().WriteDXFs(o, dir, new DXF_Options { StartPoint = corner, Direction = DXF_Direction.HORZ }, out error), error);
+        string dir = Play.NewDir();
+        // The results window's DXF button, the corner's toggle, Save.
+        UnityEngine.GameObject gi = Play.Start();
+        gi.GetComponent<GlobalParameters>().Set_Order(o, dir, "dxf.sct");
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.RESULT_WINDOW);
+        Play.Steps(2);
+        UnityEngine.Object.FindObjectOfType<ResultWindowScript>().Results_to_DXF();
+        Play.Steps(1);
+        DXF_Script window = UnityEngine.Object.FindObjectOfType<DXF_Script>();
+        (corner == StartingPoint.Left_Bottom ? window.Left_Bottom_T : window.Right_Top_T).isOn = true;
+        window.SaveDXF();
+        Play.Quit();
         string[] files = Directory.GetFiles(dir, "*.dxf");
         Assert.Equal(o.Parts.SelectMany(p => p.Coords).Where(c => c.onList).Select(c => c.list).Distinct().Count(), files.Length);
 

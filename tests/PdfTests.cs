@@ -34,6 +34,16 @@ public class PdfTests
         dialog.IF.text = "nolayouts";
         dialog.OK_Click();
         Assert.Equal(all - o.cutSheets.Count, Pages(Path.Combine(dir, "nolayouts.pdf")));
+
+        // The panel's preview shows the report's pages; its options redraw them.
+        panel.Cutting_Layouts_Toggle.isOn = true;
+        panel.CheckToggles();
+        panel.ShowPDFPreview();
+        PDF_Preview_Window_Script preview = UnityEngine.Object.FindObjectOfType<PDF_Preview_Window_Script>();
+        Assert.Equal(all, preview.Preview.PreviewContent.transform.childCount);
+        preview.Options.Cutting_Layouts_Toggle.isOn = false;
+        preview.Options.CheckToggles();
+        Assert.Equal(all - o.cutSheets.Count, preview.Preview.PreviewContent.transform.childCount);
         Play.Quit();
     }
 
