@@ -44,7 +44,7 @@ public class CuttingWindowScript : MonoBehaviour {
 		WM = GameObject.Find("GI").GetComponent<WindowsManager>();
 		gameObject.name = "CutWindow";
 		Localization();
-		ActiveSheet = GP.order.parameters.ActiveSheet;
+		ActiveSheet = (GP.order.parameters.ActiveSheet <= GP.order.SheetCount && GP.order.parameters.ActiveSheet * -1 - 2 <= GP.order.UsedSnipsCount) ? GP.order.parameters.ActiveSheet : 0;
 
 		if (GP.order.UsedSnipsCount > 0) {
 			SnipsToggle.interactable = true;
@@ -81,7 +81,7 @@ public class CuttingWindowScript : MonoBehaviour {
 			} else if (GP.order.UsedSnipsCount > 0) {
 				for (int iS = 0; iS < GP.order.Snips.Count; iS++) {
 					if (GP.order.Snips[iS].nCutted > 0) {
-						ActiveSheet = iS * -1 - 2;
+						ActiveSheet = -3;
 						ActiveSheetText.text = ((ActiveSheet * -1) - 2).ToString();
 
 						FirstSheetText.text = "1";
@@ -426,8 +426,8 @@ public class CuttingWindowScript : MonoBehaviour {
 
 		swidthText.GetComponent<RectTransform>().offsetMin = new Vector2(-SnW_u * ScK, swidthText.GetComponent<RectTransform>().offsetMin.y);
 
-		GP.order.NSnips[io]._length = Sk_Utils.ConvertSize(GP.order.NSnips[io].Length_U.ToString(), 1, GP.order.parameters.Units);
-		GP.order.NSnips[io]._width = Sk_Utils.ConvertSize(GP.order.NSnips[io].Width_U.ToString(), 1, GP.order.parameters.Units);
+		GP.order.NSnips[io]._length = Sk_Utils.GetSize_from_U(GP.order.NSnips[io].Length_U, GP.order.parameters.Units);
+		GP.order.NSnips[io]._width = Sk_Utils.GetSize_from_U(GP.order.NSnips[io].Width_U, GP.order.parameters.Units);
 		if (SnL_u > minSnL1 && SnW_u > minSnW1) {
 			snLengthText.GetComponent<Text>().text = GP.order.NSnips[io]._length;
 			swidthText.GetComponent<Text>().text = GP.order.NSnips[io]._width;
