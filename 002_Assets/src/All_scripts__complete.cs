@@ -463,6 +463,7 @@ public class PartEditScript : MonoBehaviour, IPointerEnterHandler, IPointerExitH
                 }
             }
         }
+        o.NSnips[Is].Sq_U = o.NSnips[Is].Length_U * o.NSnips[Is].Width_U;
         return Is;
     }
 
