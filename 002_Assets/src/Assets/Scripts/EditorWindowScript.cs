@@ -597,6 +597,7 @@ bool reDraw = false;
             ActiveSheet = -GetAS_forSnip(ID,NList);
             Debug.Log("Add Snip " + ActiveSheet);
             DrawPreviews();
+            SnipsPV[-ActiveSheet - 1].GetComponent<Toggle>().isOn = true;
             Debug.Log("Add Snip2 " + ActiveSheet);
             Debug.Log("SnipsPV - " + SnipsPV.Count + "  " + (-ActiveSheet-1));
         }
