@@ -18,18 +18,12 @@ namespace OldModel
             {
                 CPart cp = new CPart();
                 parts[i].GetSize_withProcessing_U(o, out cp.L, out cp.W);
-                bool fit = (L >= cp.L && W >= cp.W) || (parts[i].Turn && L >= cp.W && W >= cp.L);
-                //обрезки режутся первыми: деталь, которая входит в неразрезанный обрезок (размер как в GetNextRemain)
-                foreach (Snip s in o.Snips)
-                {
-                    int sL = s.Length_U - o.parameters.Padding_U * (s.offcut ? 2 : 1), sW = s.Width_U - o.parameters.Padding_U * (s.offcut ? 2 : 1);
-                    if (o.parameters.SnipsCutFirst && s.nCutted < s.Amount && ((sL >= cp.L && sW >= cp.W) || (parts[i].Turn && sL >= cp.W && sW >= cp.L)))
-                        fit = true;
-                }
+                cp.Turn = parts[i].Turn;
+                //обрезки режутся первыми: деталь, которая входит в неразрезанный обрезок, тоже режется
+                bool fit = Fits(L, W, cp) || (o.parameters.SnipsCutFirst && o.Snips.Exists(s => FitsRemain(o, s, cp)));
                 if (parts[i].nPlased < parts[i].Amount && fit)
                 {
                     cp.Qty = parts[i].Amount - parts[i].nPlased;
-                    cp.Turn = parts[i].Turn;
                     cp.iD_in_Order = i;
                     cparts.Add(cp);
                 }
@@ -61,33 +55,31 @@ namespace OldModel
             if (!o.parameters.SnipsCutFirst) return next;
 
             List<CPart> parts = ConvertParts_to_CParts(o, o.Parts);
-            int P = o.parameters.Padding_U;
             long minSq = long.MaxValue;
             for (int i = 0; i < o.Snips.Count; i++)
             {
                 Snip s = o.Snips[i];
                 long Sq = (long)s.Length_U * s.Width_U;
-                if (s.nCutted < s.Amount && Sq < minSq)
+                if (Sq < minSq && parts.Exists(p => FitsRemain(o, s, p)))
                 {
-                    int L = s.Length_U - P;
-                    int W = s.Width_U - P;
-                    if (s.offcut)
-                    {
-                        L = L - P;
-                        W = W - P;
-                    }
-                    for (int j = 0; j < parts.Count; j++)
-                    {
-                        if ((L >= parts[j].L && W >= parts[j].W) || (parts[j].Turn && L >= parts[j].W && W >= parts[j].L))
-                        {
-                            next = i;
-                            minSq = Sq;
-                            j = parts.Count;
-                        }
-                    }
+                    next = i;
+                    minSq = Sq;
                 }
             }
             return next;
+        }
+
+        //деталь (с поворотом, если можно) входит в L x W
+        static bool Fits(int L, int W, CPart p)
+        {
+            return (L >= p.L && W >= p.W) || (p.Turn && L >= p.W && W >= p.L);
+        }
+
+        //неразрезанный обрезок, в который входит деталь: отступ с одной стороны, у остатка (offcut) - с двух
+        static bool FitsRemain(Order o, Snip s, CPart p)
+        {
+            int P = o.parameters.Padding_U * (s.offcut ? 2 : 1);
+            return s.nCutted < s.Amount && Fits(s.Length_U - P, s.Width_U - P, p);
         }
 
         public static void Write_Snip_to_Order(Order o, int i_S, CSheet sheet)
