@@ -123,6 +123,11 @@ namespace GarneNo_Print_Utility
                 {
                     pd.Print();
                 }
+                else
+                {
+                    Log("Printer is not valid");
+                    exitCode = PRINT_ERROR2;
+                }
                 pd.Dispose();
             }
             catch (Exception e)
