@@ -777,7 +777,7 @@ public class CutWindowScript : MonoBehaviour
                         //Поиск наилучшего Results
                         for (int i = 0; i < GetSheets_L16.Count; i++)
                         {
-                            if (sheets.Count > SHEETS_L16[i].Count)
+                            if (SHEETS_L16[i].Count > 0 && sheets.Count > SHEETS_L16[i].Count)
                             {
                                 sheets = SHEETS_L16[i];
                             }
@@ -811,7 +811,7 @@ public class CutWindowScript : MonoBehaviour
                         //Поиск наилучшего Results
                         for (int i = 0; i < GetSheets_W16.Count; i++)
                         {
-                            if (sheets.Count > SHEETS_W16[i].Count)
+                            if (SHEETS_W16[i].Count > 0 && sheets.Count > SHEETS_W16[i].Count)
                             {
                                 sheets = SHEETS_W16[i];
                             }
