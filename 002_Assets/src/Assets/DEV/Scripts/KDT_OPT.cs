@@ -713,8 +713,8 @@ public class KDT_OPT  : MonoBehaviour
 
                                         for (int i = 0; i < l_bar.Snips.Count; i++)
                                         {
-                                            int sl = l_bar.Snips[i].L;
-                                            int sx = l_bar.Snips[i].Tcrd.X;
+                                            int sl = l_bar.Snips[i].W;
+                                            int sx = l_bar.Snips[i].Tcrd.Y;
 
                                             if (b_y <= sx && b_y + bx_W >= sx + sl)
                                             {
@@ -813,7 +813,7 @@ public class KDT_OPT  : MonoBehaviour
                                             int dpl;
                                             Get_L_W(o, l_bar, i, out pl1, out pl2, out put1,
                                                 out put2, out dpl);
-                                            if (b_x <= put1 && nLine.L >= put1 + pl1)
+                                            if (b_x <= put1 && b_x + nLine.L >= put1 + pl1)
                                             {
                                                 nLine.PartIDs.Add(l_bar.PartIDs[i]);
                                                 nLine.PT_Crds.Add(l_bar.PT_Crds[i]);
@@ -831,7 +831,7 @@ public class KDT_OPT  : MonoBehaviour
                                             int sl = l_bar.Snips[i].L;
                                             int sx = l_bar.Snips[i].Tcrd.X;
 
-                                            if (b_x <= sx && nLine.L >= sx + sl)
+                                            if (b_x <= sx && b_x + nLine.L >= sx + sl)
                                             {
                                                 nLine.Snips.Add(l_bar.Snips[i]);
                                                 l_bar.Snips.RemoveAt(i);
@@ -864,7 +864,7 @@ public class KDT_OPT  : MonoBehaviour
                                             int dpl;
                                             Get_L_W(o, l_bar, i, out pl1, out pl2, out put1,
                                                 out put2, out dpl);
-                                            if (b_y <= put2 && nLine.W >= put2 + pl2)
+                                            if (b_y <= put2 && b_y + nLine.W >= put2 + pl2)
                                             {
                                                 nLine.PartIDs.Add(l_bar.PartIDs[i]);
                                                 nLine.PT_Crds.Add(l_bar.PT_Crds[i]);
@@ -878,10 +878,10 @@ public class KDT_OPT  : MonoBehaviour
 
                                         for (int i = 0; i < l_bar.Snips.Count; i++)
                                         {
-                                            int sl = l_bar.Snips[i].L;
-                                            int sx = l_bar.Snips[i].Tcrd.X;
+                                            int sl = l_bar.Snips[i].W;
+                                            int sx = l_bar.Snips[i].Tcrd.Y;
 
-                                            if (b_y <= sx && nLine.W >= sx + sl)
+                                            if (b_y <= sx && b_y + nLine.W >= sx + sl)
                                             {
                                                 nLine.Snips.Add(l_bar.Snips[i]);
                                                 l_bar.Snips.RemoveAt(i);
