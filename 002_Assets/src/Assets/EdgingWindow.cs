@@ -656,7 +656,7 @@ public class EdgingWindowScript : MonoBehaviour {
         }
 
         for (int i = startRowView; i <= endRowView; i++) {
-            InstanceRow(i, true);
+            if ((i >= 0) && (i < RowsView.Count)) InstanceRow(i, true);
         }
     }
     //======================================================
