@@ -67,7 +67,7 @@ public class CutxReader : MonoBehaviour
                 }
                 o.Info = tb.Rows[34].Cells[2].value;
             }
-            result = true;
+            result = (errorCode == 0);
             Debug.Log("PARAMETERS");
         }
         catch (Exception e)
@@ -157,10 +157,15 @@ public class CutxReader : MonoBehaviour
                     {
                         if (Parts)
                         {
-                            LoadParts(scheme, order, Edging, Slots, out errorCode);
-                            if (errorCode == 0)
+                            int tableError;
+                            LoadParts(scheme, order, Edging, Slots, out tableError);
+                            if (tableError == 0)
                             {
                                 PartsLoaded = true;
+                            }
+                            else if (errorCode == 0)
+                            {
+                                errorCode = tableError;
                             }
                         }
                         Debug.Log("PARTS");
@@ -170,7 +175,12 @@ public class CutxReader : MonoBehaviour
                     {
                         if (Snips)
                         {
-                            LoadSnips(scheme, order, ResultsLoaded, out errorCode);
+                            int tableError;
+                            LoadSnips(scheme, order, ResultsLoaded, out tableError);
+                            if (errorCode == 0)
+                            {
+                                errorCode = tableError;
+                            }
                         }
                         Debug.Log("STOCK");
                     }
@@ -183,10 +193,15 @@ public class CutxReader : MonoBehaviour
                             {
                                 if (Coords)
                                 {
-                                    LoadCoords(scheme, order, out p_cutted, out p_Coords, out errorCode);
-                                    if (errorCode == 0)
+                                    int tableError;
+                                    LoadCoords(scheme, order, out p_cutted, out p_Coords, out tableError);
+                                    if (tableError == 0)
                                     {
                                         CoordsLoaded = true;
+                                    }
+                                    else if (errorCode == 0)
+                                    {
+                                        errorCode = tableError;
                                     }
                                 }
                             }
@@ -202,7 +217,12 @@ public class CutxReader : MonoBehaviour
                             {
                                 if (Coords && Rests)
                                 {
-                                    LoadRests(scheme, order, out errorCode);
+                                    int tableError;
+                                    LoadRests(scheme, order, out tableError);
+                                    if (errorCode == 0)
+                                    {
+                                        errorCode = tableError;
+                                    }
                                 }
                             }
                         }
@@ -244,7 +264,10 @@ public class CutxReader : MonoBehaviour
                                                 part.Coords.Add(part.Coords[ind]);
                                                 part.Coords.RemoveAt(ind);
                                             }
-                                            ind++;
+                                            else
+                                            {
+                                                ind++;
+                                            }
                                         }
                                     }
                                 }
@@ -378,7 +401,7 @@ public class CutxReader : MonoBehaviour
 
                         if (Edging)
                         {
-                            if (tb.Rows[i].Cells.Count >= 16)
+                            if (tb.Rows[i].Cells.Count >= 18)
                             {
                                 int eL1 = 0;
                                 int eL2 = 0;
@@ -506,7 +529,7 @@ public class CutxReader : MonoBehaviour
 
                         if (Slots)
                         {
-                            if (tb.Rows[i].Cells.Count >= 21)
+                            if (tb.Rows[i].Cells.Count >= 23)
                             {
                                 int eL1 = GetEdgingValue(tb.Rows[i].Cells[19].value);
                                 int eL2 = GetEdgingValue(tb.Rows[i].Cells[20].value);
@@ -585,7 +608,7 @@ public class CutxReader : MonoBehaviour
                         {
                             if (o.UsedSnipsCount > 0)
                             {
-                                if (tb.Rows[i].Cells.Count >= 6)
+                                if (tb.Rows[i].Cells.Count >= 7)
                                 {
                                     int count = 0;
                                     if (int.TryParse(tb.Rows[i].Cells[6].value, out count))
