@@ -241,13 +241,15 @@ public class L_Perfect : MonoBehaviour
                 Debug.Log(ss);
             }
 
+        if (oddRes.Count == 0)
+            return new List<int>();
         return (oddRes[0]);
     }
 
     private int Get_Fit_Count(int LO, int L, int co, int B)
     {
         int cok = (LO / L);
-        if (LO - (L * cok) - ((B) * (cok - 1)) < 0)
+        while (LO - (L * cok) - ((B) * (cok - 1)) < 0)
         {
             cok--;
         }
