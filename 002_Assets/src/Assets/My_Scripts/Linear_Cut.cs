@@ -206,7 +206,7 @@ public class Linear_Cut : MonoBehaviour
                     d = false; t = false; o = false; c = false;
                     if(tas_w <= min_o_l)
                     {
-                        if (j == Fin_C)
+                        if (j <= Fin_C)
                             d = true;
                     }
                     else
@@ -462,7 +462,7 @@ public class Linear_Cut : MonoBehaviour
     private int Get_Count(int LO, int L, int B)
     {
         int cok = (LO / L);
-        if (LO - (L * cok) - ((B) * (cok - 1)) < 0)
+        while (LO - (L * cok) - ((B) * (cok - 1)) < 0)
         {
             cok--;
         }
