@@ -6,6 +6,7 @@ using System.IO;
 public class EMF_Generator
 {
     private LabelTemplate Template;
+    private LabelTemplate SnipTemplate;
 	private Order o;
 
     public EMF_Generator(string Path_to_Template, Order order)
@@ -24,11 +25,11 @@ public class EMF_Generator
 
     public System.Drawing.Bitmap Get_Label_for_Snip(string SnipLength, string SnipWidth)
     {
-        if (Template == null)
+        if (SnipTemplate == null)
         {
-            Template = CALDENEX_Snip_Label_Template();
+            SnipTemplate = CALDENEX_Snip_Label_Template();
         }
-        return Template.GetLabelBitmap_for_Snip(o, SnipLength, SnipWidth);
+        return SnipTemplate.GetLabelBitmap_for_Snip(o, SnipLength, SnipWidth);
     }
 
     // Создали
@@ -365,15 +366,17 @@ public class Label_Text : LabelElement
             bool correctsizefont = false;
             while (!correctsizefont)
             {
-				System.Drawing.SizeF sizeinpixelf = gr.MeasureString(Text, Font);
+				System.Drawing.Font measureFont = Font;
+				System.Drawing.SizeF sizeinpixelf = gr.MeasureString(Text, measureFont);
 
                 if (Size.x < sizeinpixelf.Width || Size.y < sizeinpixelf.Height)
                 {
                     FontSize = FontSize - 0.5f;
-                    Font.Dispose();
+                    measureFont.Dispose();
                 }
                 else
                 {
+                    measureFont.Dispose();
                     correctsizefont = true;
                 }
             }
