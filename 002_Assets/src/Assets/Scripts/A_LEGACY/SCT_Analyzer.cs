@@ -422,7 +422,7 @@ namespace GarneNo.Core.Utils
                                                     ALG);
             for (int i = 1; i <= sheets; i++)
             {
-                GetCutSheet(CPars, i, -1);
+                d.Sheets.Add(GetCutSheet(CPars, i, -1));
             }
 
             return d;
