@@ -472,6 +472,7 @@ namespace GarneNo.Core.Utils
                             case KeyCode.Minus:
                                 break;
                             case KeyCode.Period:
+                                AddValue = ".";
                                 break;
                         }
 
