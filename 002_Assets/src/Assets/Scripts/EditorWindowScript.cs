@@ -1400,11 +1400,8 @@ bool reDraw = false;
                                     t.list=sn[i].list; t.nlist=sn[i].nlist;
                                     t.Sq_U=t.Length_U*t.Width_U;
                                     if (t.Length_U>0 && t.Width_U>0) GP.order.NSnips.Add(t);
-                                    for (int j = 0; j < GP.order.NSnips.Count; j++)
-                                    {
-                                        if (p[id].Coords[co].isTurn) p[id].Coords[co].isTurn = false;
-                                        else p[id].Coords[co].isTurn = true;
-                                    }
+                                    if (p[id].Coords[co].isTurn) p[id].Coords[co].isTurn = false;
+                                    else p[id].Coords[co].isTurn = true;
                                 }
                                 fl = true; i = sn.Count;
                             }
@@ -1498,11 +1495,8 @@ bool reDraw = false;
                                     t.list=sn[i].list; t.nlist=sn[i].nlist;
                                     t.Sq_U=t.Length_U*t.Width_U;
                                     if (t.Length_U>0 && t.Width_U>0) GP.order.NSnips.Add(t);
-                                    for (int j = 0; j < GP.order.NSnips.Count; j++)
-                                    {
-                                        if (p[id].Coords[co].isTurn) p[id].Coords[co].isTurn = false;
-                                        else p[id].Coords[co].isTurn = true;
-                                    }
+                                    if (p[id].Coords[co].isTurn) p[id].Coords[co].isTurn = false;
+                                    else p[id].Coords[co].isTurn = true;
                                 }
                                 else
                                 {
@@ -1519,11 +1513,8 @@ bool reDraw = false;
                                     t.list=sn[i].list; t.nlist=sn[i].nlist;
                                     t.Sq_U=t.Length_U*t.Width_U;
                                     if (t.Length_U>0 && t.Width_U>0) GP.order.NSnips.Add(t);
-                                    for (int j = 0; j < GP.order.NSnips.Count; j++)
-                                    {
-                                        if (p[id].Coords[co].isTurn) p[id].Coords[co].isTurn = false;
-                                        else p[id].Coords[co].isTurn = true;
-                                    }
+                                    if (p[id].Coords[co].isTurn) p[id].Coords[co].isTurn = false;
+                                    else p[id].Coords[co].isTurn = true;
                                 }
                                 fl = true; i = sn.Count;
                             }
