@@ -38,6 +38,7 @@ namespace GarneNo.Core.Model
 
         public Color GetColor()
         {
+            set_unity_color();
             return unity_color;
         }
     }
