@@ -39,9 +39,15 @@ namespace GarneNo.Core.Utils
 					string ss = sr.ReadLine();
 					UnityEngine.Debug.Log(ss);
 					string str = "";
+					bool inQuotes = false;
 					for (int j = 0; j < ss.Length; j++)
 					{
-						if (ss[j].Equals(_delim))
+						if (ss[j].Equals('"') && (inQuotes || str == ""))
+						{
+							if (inQuotes && j + 1 < ss.Length && ss[j + 1].Equals('"')) { str += '"'; j++; }
+							else inQuotes = !inQuotes;
+						}
+						else if (ss[j].Equals(_delim) && !inQuotes)
 						{
 							celll.value = str;
 							row.Cells.Add(celll);
