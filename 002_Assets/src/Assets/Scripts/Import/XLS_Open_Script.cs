@@ -63,8 +63,8 @@ public class XLS_Open_Script : MonoBehaviour
     private GlobalParameters GP;
     private WindowsManager WM;
 
-    Color Gray;
-    Color White;
+    Color Gray = Constants.Gray;
+    Color White = Constants.White;
 
     void Start()
     {
