@@ -869,6 +869,11 @@ public class L2D_Recur : MonoBehaviour
                     Utils.Get_ID_LD_WD(parts, List[i], out id1, out Ld1, out Wd1);
                     int id2; int Ld2; int Wd2;
                     Utils.Get_ID_LD_WD(parts, List[j], out id2, out Ld2, out Wd2);
+                    if (Rez == CutDirection.Vertical)
+                    {
+                        Ld1 = Wd1;
+                        Ld2 = Wd2;
+                    }
 
                     int SIZE = ost + B + Ld1 + B + Ld2;
 
@@ -884,6 +889,10 @@ public class L2D_Recur : MonoBehaviour
                             {
                                 int ID3; int LD3; int WD3;
                                 Utils.Get_ID_LD_WD(parts, FIX[zamena[q]], out ID3, out LD3, out WD3);
+                                if (Rez == CutDirection.Vertical)
+                                {
+                                    LD3 = WD3;
+                                }
                                 ost1 = ost1 + B + LD3;
                             }
                         }
@@ -923,6 +932,10 @@ public class L2D_Recur : MonoBehaviour
 
                         int ID3; int LD3; int WD3;
                         Utils.Get_ID_LD_WD(parts, FIX[Zamena[i]], out ID3, out LD3, out WD3);
+                        if (Rez == CutDirection.Vertical)
+                        {
+                            LD3 = WD3;
+                        }
 
                         ost = ost - B - LD3;
                     }
