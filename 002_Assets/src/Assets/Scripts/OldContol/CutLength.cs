@@ -144,8 +144,8 @@ namespace OldModel_temp
                     //Убираем строки из раскроя - списка и доп. проверки
                     Helper.Remove_Line(PANEL, PANEL.Lines[MAX_i]);
                     Helper.Remove_Line(PANEL, PANEL.Lines[MAX_j - 1]);
-                    CUT.Lines_index.Remove(MAX_i);
-                    CUT.Lines_index.Remove(MAX_j - 1);
+                    CUT.Lines_index.RemoveAt(MAX_i);
+                    CUT.Lines_index.RemoveAt(MAX_j - 1);
                     //Добавляем строки взамен из массива индексов
                     for (int z = 0; z < 3; z++)
                     {
@@ -1246,6 +1246,10 @@ namespace OldModel_temp
                 //Мы попадаем в функцию получения раскроя,выполняем расчет и передаем раскрой в SHEETS
                 list++;
                 CutSheet CS = GetCutSheet(parts, CutParams, PARAMS);
+                if (CS.BasePanel.Lines.Count == 0)
+                {
+                    break;
+                }
                
                 SHEETS.Add(CS);
                 r++;
