@@ -35,12 +35,12 @@ namespace OldModel
         public void Add_Material(Cutting_Material_2D material)
         {
             Materials.Add(material);
-            Material_was_Added(material);
+            Material_was_Added?.Invoke(material);
         }
         public void Del_Material(int index)
         {
             Materials.RemoveAt(index);
-            Material_was_Deleted(index);
+            Material_was_Deleted?.Invoke(index);
         }
         private void zaglushka1(Cutting_Material_2D material)
         {
