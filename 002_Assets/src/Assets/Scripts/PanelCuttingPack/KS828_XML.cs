@@ -605,7 +605,7 @@ public class KS828_XML  : MonoBehaviour {
 		filename+=".xml";
 		path = System.IO.Path.Combine(path,filename);
 		doc.Save(path);
-		doc.Save("D:\\Temp\\temp.txt");
+		try { doc.Save("D:\\Temp\\temp.txt"); } catch (IOException e) { Debug.Log(e.Message); }
 		Debug.Log( "----------------- END TEST XML _-------------------");
 	}
 
