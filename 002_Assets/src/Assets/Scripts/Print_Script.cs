@@ -274,6 +274,12 @@ public class Print_Script : MonoBehaviour {
 
             Sprite Sprite = Sprite.Create(Texture, new Rect(new Vector2(0, 0),
             new Vector2(Texture.width, Texture.height)), new Vector2(0, 0));
+            if (PageTexture != null)
+            {
+                Destroy(PageView.GetComponent<Image>().sprite);
+                Destroy(PageTexture);
+            }
+            PageTexture = Texture;
             PageView.GetComponent<Image>().sprite = Sprite;
             ActivePage = page;
             PageNumberIF.text = ActivePage.ToString();
@@ -547,7 +553,8 @@ public class Print_Script : MonoBehaviour {
         System.Drawing.Image result = null;
         using (var msImage = new MemoryStream(GetPNG(PageNumber, width, height)))
         {
-            result = System.Drawing.Image.FromStream(msImage);
+            using (var tmpImage = System.Drawing.Image.FromStream(msImage))
+                result = new System.Drawing.Bitmap(tmpImage);
         }
         return result;
     }
