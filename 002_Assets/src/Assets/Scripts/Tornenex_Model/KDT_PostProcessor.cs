@@ -463,8 +463,8 @@ public class KDT_PostProcessor : MonoBehaviour {
                                             }
                                             for (int sn = 0; sn < line.Snips.Count; sn++)
                                             {
-                                                int Ws = line.Snips[sn].L;
-                                                int Ys = line.Snips[sn].Tcrd.X;
+                                                int Ws = line.Snips[sn].W;
+                                                int Ys = line.Snips[sn].Tcrd.Y;
                                                 if (oY <= Ys && oY + W >= Ys + Ws)
                                                 {
                                                     new_line.Snips.Add(line.Snips[sn]);
@@ -526,7 +526,7 @@ public class KDT_PostProcessor : MonoBehaviour {
                                                 int Yv;
                                                 int lv;
                                                 Get_L_W(line, i51, out Lv, out Wv, out Xv, out Yv, out lv);
-                                                if (oX <= Xv && new_line.L >= Xv + Lv)
+                                                if (oX <= Xv && oX + new_line.L >= Xv + Lv)
                                                 {
                                                     new_line.PartIDs.Add(line.PartIDs[i51]);
                                                     new_line.PT_Crds.Add(line.PT_Crds[i51]);
@@ -539,7 +539,7 @@ public class KDT_PostProcessor : MonoBehaviour {
                                             {
                                                 int Ls = line.Snips[i5].L;
                                                 int Xs = line.Snips[i5].Tcrd.X;
-                                                if (oX <= Xs && new_line.L >= Xs + Ls)
+                                                if (oX <= Xs && oX + new_line.L >= Xs + Ls)
                                                 {
                                                     new_line.Snips.Add(line.Snips[i5]);
                                                     line.Snips.RemoveAt(i5);
@@ -562,7 +562,7 @@ public class KDT_PostProcessor : MonoBehaviour {
                                                 int Yv;
                                                 int lv;
                                                 Get_L_W(line, i51, out Lv, out Wv, out Xv, out Yv, out lv);
-                                                if (oY <= Yv && new_line.W >= Yv + Wv)
+                                                if (oY <= Yv && oY + new_line.W >= Yv + Wv)
                                                 {
                                                     new_line.PartIDs.Add(line.PartIDs[i51]);
                                                     new_line.PT_Crds.Add(line.PT_Crds[i51]);
@@ -575,7 +575,7 @@ public class KDT_PostProcessor : MonoBehaviour {
                                             {
                                                 int Ls = line.Snips[i5].L;
                                                 int Xs = line.Snips[i5].Tcrd.X;                                                
-                                                if (oY <= Xs && new_line.W >= Xs + Ls)
+                                                if (oY <= line.Snips[i5].Tcrd.Y && oY + new_line.W >= line.Snips[i5].Tcrd.Y + line.Snips[i5].W)
                                                 {
                                                     new_line.Snips.Add(line.Snips[i5]);
                                                     line.Snips.RemoveAt(i5);
