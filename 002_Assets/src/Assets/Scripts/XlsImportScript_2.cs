@@ -269,6 +269,7 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
         if (startOn)
         {
             ActivePage = page;
+            this.page = page;
 
             CreateTableHeader(page);
 
@@ -471,10 +472,10 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
                             if (Column.GetComponent<Dropdown>().value == HeaderContainer.transform.GetChild(i2).GetComponent<Dropdown>().value)
                             {
                                 s++;
-                            }
-                            if (s >= 2)
-                            {
-                                HeaderContainer.transform.GetChild(i2).GetComponent<Dropdown>().value = 0;
+                                if (s >= 2)
+                                {
+                                    HeaderContainer.transform.GetChild(i2).GetComponent<Dropdown>().value = 0;
+                                }
                             }
                         }
                     }
@@ -697,7 +698,7 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
                     checkCicle = false;
                     while (!checkCicle)
                     {
-                        if (cellText[y + 1].Equals(' '))
+                        if (y + 1 < cellText.Length && cellText[y + 1].Equals(' '))
                         {
                             cellText = cellText.Remove(y + 1, 1);
                         }
