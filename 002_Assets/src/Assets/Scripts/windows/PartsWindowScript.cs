@@ -1134,7 +1134,7 @@ public class PartsWindowScript : MonoBehaviour
                             {
                                 mamounttext.color = Color.black;
                                 partscount += m;
-                                partssquare += (mL * mW * m);
+                                partssquare += ((long)mL * mW * m);
                             }
                         }
                     }
@@ -1150,7 +1150,7 @@ public class PartsWindowScript : MonoBehaviour
                         partscount += Parts[i].Amount;
                         int mL = Sk_Utils.GetSize_in_U(Parts[i]._length, Units);
                         int mW = Sk_Utils.GetSize_in_U(Parts[i]._width, Units);
-                        partssquare += (mL * mW * Parts[i].Amount);
+                        partssquare += ((long)mL * mW * Parts[i].Amount);
                     }
                 }
             }
@@ -1282,6 +1282,8 @@ public class PartsWindowScript : MonoBehaviour
             }
             RowCount = RowCount + 1;
             Parts.Insert(activeRowIndex + 1, CreateEmptyPart(activeRowIndex + 2));
+            for (int i = activeRowIndex + 2; i < Parts.Count; i++)
+                Parts[i].Npart += 1;
             RowsView.Add(null);
             RowContainer.GetComponent<RectTransform>().sizeDelta =
                 new Vector2(RowWidth, (RowHeight * RowCount) + (RowHeight * 3));
