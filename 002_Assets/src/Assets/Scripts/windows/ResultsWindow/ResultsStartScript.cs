@@ -583,6 +583,10 @@ public class ResultsStartScript : MonoBehaviour
                 {
                     Result.Add(s1);
                 }
+                else
+                {
+                    break;
+                }
 
                 var Parts_on_Sheet_ID = new List<int>();
                 var Parts_on_Sheet_Count = new List<int>();
