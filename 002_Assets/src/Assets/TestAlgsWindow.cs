@@ -119,7 +119,8 @@ public class TestAlgsWindow : MonoBehaviour
     private void DrawSheets(List<OldModel_temp.CutSheet> sheets)
     {
         Debug.Log("Draw Sheets");
-        OldModel_temp.CutSheet sheet1 = sheets[5];
+        if (sheets.Count == 0) return;
+        OldModel_temp.CutSheet sheet1 = sheets[Math.Min(5, sheets.Count - 1)];
         OldModel_temp.CutLine cutLine = sheet1.BasePanel;
 
         int SLength = sheet1.L;
