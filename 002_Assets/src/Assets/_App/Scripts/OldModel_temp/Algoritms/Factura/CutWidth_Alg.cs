@@ -130,8 +130,8 @@ namespace OldModel_temp
                     Need_for_Add_Lines = Need_for_Add_Lines + GAP + BasePanel.Lines[Remove_index1].L + GAP + BasePanel.Lines[Remove_index2].L;
                     Helper.Remove_Line(BasePanel, BasePanel.Lines[Remove_index1]);
                     Helper.Remove_Line(BasePanel, BasePanel.Lines[Remove_index2 - 1]);
-                    Sheet.Lines_index.Remove(Remove_index1);
-                    Sheet.Lines_index.Remove(Remove_index2 - 1);
+                    Sheet.Lines_index.RemoveAt(Remove_index1);
+                    Sheet.Lines_index.RemoveAt(Remove_index2 - 1);
                     for (int i = 0; i < 3; i++)
                     {
                         if (Add_indexs[i] != -1)
@@ -981,6 +981,10 @@ namespace OldModel_temp
             while (Helper.FastFindFirstPart(Cparts, W, H))
             {
                 CutSheet Sh = GetCutSheet(Cparts, CutParams, Opti_on);
+                if (Sh.Lines_index.Count == 0)
+                {
+                    break;
+                }
                 Cut_Result.Add(Sh);
                 sl_num++;
             }
