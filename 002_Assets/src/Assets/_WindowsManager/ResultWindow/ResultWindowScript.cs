@@ -105,6 +105,8 @@ public class ResultWindowScript : MonoBehaviour
 
     private List<GameObject> PV_Links;
 
+    private List<UnityEngine.Object> PV_Textures = new List<UnityEngine.Object>();
+
     private bool StartOver;
     private List<List<ChPart>> CheckedParts;
 
@@ -494,6 +496,8 @@ public class ResultWindowScript : MonoBehaviour
         map.Apply();
 
         actual_PV.sprite = Sprite.Create(map, new Rect(0, 0, map.width, map.height), new Vector2(0, 0));
+        PV_Textures.Add(actual_PV.sprite);
+        PV_Textures.Add(map);
     }
 
     private void DrawCheckedSnips()
@@ -838,6 +842,7 @@ public class ResultWindowScript : MonoBehaviour
         for (int i = 1; i < delTochildsCount; i++) {
             DestroyImmediate(Container.transform.GetChild(1).gameObject);
         }
+        ReleasePVTextures();
         delTochildsCount = PV_Content.transform.childCount;
         for (int i = 0; i < delTochildsCount; i++) {
             DestroyImmediate(PV_Content.transform.GetChild(0).gameObject);
@@ -1251,9 +1256,20 @@ public class ResultWindowScript : MonoBehaviour
     }
 
 
+    private void ReleasePVTextures()
+    {
+        for (int i = 0; i < PV_Textures.Count; i++) {
+            if (PV_Textures[i] != null) {
+                Destroy(PV_Textures[i]);
+            }
+        }
+        PV_Textures.Clear();
+    }
+
     private void OnDestroy()
     {
         StartOver = false;
+        ReleasePVTextures();
         if (ResultStartWindow != null) {
             DestroyImmediate(ResultStartWindow);
         }
