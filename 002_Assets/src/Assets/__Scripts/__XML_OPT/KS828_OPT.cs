@@ -188,6 +188,7 @@ public class KS828_OPT : MonoBehaviour
 						layer,
 						id);
 
+						no++;
 						cur_par = bar;
 						REZ = (!REZ);
 						layer++;
@@ -413,8 +414,8 @@ public class KS828_OPT : MonoBehaviour
 									}
 									for (int i = 0; i < l.Snips.Count; i++)
 									{
-										int WW = l.Snips[i].L;
-										int YY = l.Snips[i].Tcrd.X;
+										int WW = l.Snips[i].W;
+										int YY = l.Snips[i].Tcrd.Y;
 										if (partKY <= YY && ((partKY + partW) >= (YY + WW)))
 										{
 											nLine.Snips.Add(l.Snips[i]);
@@ -491,7 +492,7 @@ public class KS828_OPT : MonoBehaviour
 									{
 										int LL, WW, X, Y;
 						Get_L_W(o, l, i,out LL, out WW,out X, out Y);
-										if (partKX <= X && (nLine.L >= (X + LL)))
+										if (partKX <= X && ((partKX + nLine.L) >= (X + LL)))
 										{
 											nLine.PartIDs.Add(l.PartIDs[i]);
 											nLine.PT_Crds.Add(l.PT_Crds[i]);
@@ -504,7 +505,7 @@ public class KS828_OPT : MonoBehaviour
 									{
 										int WW = l.Snips[i].L;
 										int YY = l.Snips[i].Tcrd.X;
-										if (partKX <= YY && (nLine.L >= (YY + WW)))
+										if (partKX <= YY && ((partKX + nLine.L) >= (YY + WW)))
 										{
 											nLine.Snips.Add(l.Snips[i]);
 											l.Snips.RemoveAt(i);
@@ -527,7 +528,7 @@ public class KS828_OPT : MonoBehaviour
 									{
 										int LL, WW, X, Y;
 						Get_L_W(o, l, i,out LL, out WW,out X, out Y);
-										if ( partKY <= Y && (nLine.W >= (Y + WW)))
+										if ( partKY <= Y && ((partKY + nLine.W) >= (Y + WW)))
 										{
 											nLine.PartIDs.Add(l.PartIDs[i]);
 											nLine.PT_Crds.Add(l.PT_Crds[i]);
@@ -538,9 +539,9 @@ public class KS828_OPT : MonoBehaviour
 									}
 									for (int i = 0; i < l.Snips.Count; i++)
 									{
-										int WW = l.Snips[i].L;
-										int YY = l.Snips[i].Tcrd.X;
-										if (partKY <= YY && (nLine.W >= (YY + WW)))
+										int WW = l.Snips[i].W;
+										int YY = l.Snips[i].Tcrd.Y;
+										if (partKY <= YY && ((partKY + nLine.W) >= (YY + WW)))
 										{
 											nLine.Snips.Add(l.Snips[i]);
 											
@@ -600,7 +601,7 @@ public class KS828_OPT : MonoBehaviour
 		}
 		doc.AppendChild(project);
 
-		filename = o._Order + "_" + o.Material + "_" + o.cutSheets.Count + "_листов.xml";
+		filename = o._Order + "_" + o.Material + "_" + (o.cutSheets != null ? o.cutSheets.Count : 0) + "_листов.xml";
 		fname = filename;
 		path = Path.Combine(path, filename);
 
