@@ -56,7 +56,7 @@ class Bar_Panel
         var pos = new Crd(crd.X, crd.Y);
         if (!isHorizon)
         {
-            var a = new Crd(crd.Y, crd.X);
+            pos = new Crd(crd.Y, crd.X);
         }
         return pos;
     }
