@@ -59,6 +59,7 @@ internal class X_Panel
             if (isHorizon == false)
             {
                 OldModel.Crd reverseCrd = new OldModel.Crd(crd.Y, crd.X);
+                return reverseCrd;
             }
             return copiedCrd;
         }
