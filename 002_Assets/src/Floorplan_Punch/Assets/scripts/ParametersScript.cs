@@ -499,7 +499,7 @@ public class ParametersScript : MonoBehaviour
         {
             path = id.ToString() + "_";
         }
-        PlayerPrefs.SetString("MANAGER_PARAMS", path + ManagerIF.text);
+        if (ManagerIF != null) PlayerPrefs.SetString("MANAGER_PARAMS", path + ManagerIF.text);
     }
 
     public void SaveOrderId()
@@ -572,6 +572,8 @@ public class ParametersScript : MonoBehaviour
         DateIF.text = WM.Sets_State_Strings[11];
         ReadyDateIF.text = WM.Sets_State_Strings[12];
         InfoIF.text = WM.Sets_State_Strings[13];
+        if (ManagerIF != null) ManagerIF.text = order.Manager;
+        if (CustomerIF != null) CustomerIF.text = order.Customer;
         if (ManagerID_IF != null) ManagerID_IF.text = WM.Sets_State_Strings[14];
         if (OrderID_IF != null) OrderID_IF.text = WM.Sets_State_Strings[15];
 
