@@ -70,7 +70,7 @@ public class SK_DataTable : MonoBehaviour
         Debug.Log("Read file " + order.Parts[0]._length + " X " + order.Parts[0]._width);
 
         List<Part> l = new List<Part>();
-        for (int i = 0; i < 30; i++)
+        for (int i = 0; i < 30 && i < order.Parts.Count; i++)
         {
             l.Add(order.Parts[i]);
         }
@@ -220,6 +220,10 @@ public class SK_DataTable : MonoBehaviour
         int count = visibleRowCount;
         if (StartRow + count > RowCount)
         {
+            if (StartRow >= RowCount)
+            {
+                startrow = Mathf.Max(0, RowCount - visibleRowCount);
+            }
             count = RowCount - StartRow;
         }
        
@@ -297,7 +301,14 @@ public class SK_DataTable : MonoBehaviour
                 {
                     Debug.Log("Shift");
                     EditedCellExist = false;
-                    UpdateActiveSpanEnd(row, column);
+                    if (ActiveSpan != null)
+                    {
+                        UpdateActiveSpanEnd(row, column);
+                    }
+                    else
+                    {
+                        StartNewActiveSpan(row, column);
+                    }
                 }
                 //Выделить добавки:
                 else if ((Input.GetKey(KeyCode.LeftControl) || Input.GetKey(KeyCode.RightControl)) &&
