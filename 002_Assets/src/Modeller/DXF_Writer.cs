@@ -81,6 +81,7 @@ public class DXF_Writer
         catch (Exception e)
         {
             error = e.ToString();
+            res = false;
         }
 
         return res;
