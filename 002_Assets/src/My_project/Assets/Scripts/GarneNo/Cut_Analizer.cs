@@ -310,7 +310,7 @@ public class Cut_Analizer
 		}
 		for (int i = 0; i < Panels.Count; i++)
 		{
-			if (PL < Panels[i].X && panel.Y <= Panels[i].Y)
+			if ((Cut == CutDirection.VERT && PL < Panels[i].X && panel.Y <= Panels[i].Y) || (Cut != CutDirection.VERT && PW < Panels[i].Y && panel.X <= Panels[i].X))
 			{
 				int L = Panels[i].X + Panels[i].L;
 				int W = Panels[i].Y + Panels[i].W;
