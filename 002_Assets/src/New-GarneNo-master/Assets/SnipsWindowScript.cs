@@ -708,7 +708,7 @@ public class SnipsWindowScript : MonoBehaviour
                 {
                     _length = LC.text,
                     _width = WC.text,
-                    Amount = Int32.Parse(Amo.text),
+                    Amount = Int32.TryParse(Amo.text, out int amount) ? amount : 0,
                     Length_U = Length_U,
                     Width_U = Width_U,
                     Sq_U = Length_U * Width_U,
