@@ -1206,11 +1206,12 @@ namespace OldModel_temp
 
 			List<CutSheet> result = new List<CutSheet>();
 			CutParameters cutParams = new CutParameters(o.parameters.ListLength_U, o.parameters.ListWidth_U, o.parameters.Blade_U, new UMargins(o.parameters.Padding_U, o.parameters.Padding_U,o.parameters.Padding_U, o.parameters.Padding_U), CutAlgoritm.WIDTH);
+			CutLine freeSpace = new CutSheet(cutParams).BasePanel;
 
 			OldModel.LW16 K = new OldModel.LW16(SameMax, MaxSq, Opti_on, Turn_On);
 			
 			int iteration =  1;
-			while (Helper.FastFindFirstPart(all_parts, L, W))
+			while (Helper.FastFindFirstPart(all_parts, freeSpace.AvailableSpace.L, freeSpace.AvailableSpace.W))
 			{
 				CutSheet SHEET_16 = GetCutSheet(all_parts, cutParams, K);
 				
