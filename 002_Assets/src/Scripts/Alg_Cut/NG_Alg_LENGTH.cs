@@ -291,7 +291,7 @@ namespace OldModel_temp
                 if (SAMEPART != -1)
                 {
                     LINE1 = MakeLine(BasePanel, parts, SAMEPART, CutDirection.VERT, true, false, OptiON, out LINE1_M1);
-                    if (LINE1.W == 6500)
+                    if (LINE1.W == 6500 && parts.Count > 3)
                     {
                         Debug.Log("6550 " + (LINE1.Parts_Sq / 1000) + "    4P " + parts[3].Plased + "   " + (parts[3].L / 10) + "X" + (parts[3].W / 10));
                         Helper.Debug_Line(LINE1, parts, 2);
@@ -415,7 +415,7 @@ namespace OldModel_temp
                 {
                     Helper.SET_ON_Parts_in_Line(parts, LINE1); //add parts to line
                     Lines.Add(LINE1);
-                    if (LINE1.W == 6500)
+                    if (LINE1.W == 6500 && parts.Count > 3)
                     {
                         Debug.Log("6550 FINAL " + (LINE1.Parts_Sq / 1000) + "    4P " + parts[3].Plased + "   " + (parts[3].L / 10) + "X" + (parts[3].W / 10));
 
@@ -1116,6 +1116,10 @@ namespace OldModel_temp
             {
                 list++;
                 CutSheet K1 = GetCutSheet(parts, p, true);
+                if (K1.BasePanel.Lines.Count == 0)
+                {
+                    break;
+                }
                 Sheets.Add(K1);
 
                 Sheet_Nr = Sheet_Nr + 1;
