@@ -758,8 +758,7 @@ public class NewDialogScript : MonoBehaviour
             case FileDialogType.Save: // Extra action = Open PDF
                 if (_fileType == FileType.PDF)
                 {
-                    System.Diagnostics.Process.Start(_path, "/p " + _path);
-                    Application.OpenURL(_path);
+                    System.Diagnostics.Process.Start(_path);
                 }
                 break;
         }
@@ -863,6 +862,7 @@ public class NewDialogScript : MonoBehaviour
                 GP.PATHES.Active_Project_Path = folder;
                 GI.GetComponent<AutoSaveScript>().Save(false);
                 r = GI.GetComponent<IOScript>().SaveFile(folder, file);
+                if (!r) { Show_Error("SCT Save Error"); break; }
                 GP.SetProjectName(file);
                 WM.ShowWindow(WM.LastWindow);
                 break;
