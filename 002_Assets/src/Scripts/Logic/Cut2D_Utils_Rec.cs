@@ -1104,7 +1104,10 @@ public class Cut2D_Utils_Rec
         }
         int IDD, LDD, WDD;
         Get_ID_LD_WD(ID, out IDD, out LDD, out WDD);
-        Debug.Log("StartPart " + (IDD + 1).ToString() + ".  " + LDD.ToString() + "x" + WDD.ToString() + " - " + parts[IDD].Qty.ToString() + " (" + parts[IDD].Placed.ToString() + ")   MaxSQ = " + CutO.GET_MAX_SQ.ToString());
+        if (IDD != -1)
+        {
+            Debug.Log("StartPart " + (IDD + 1).ToString() + ".  " + LDD.ToString() + "x" + WDD.ToString() + " - " + parts[IDD].Qty.ToString() + " (" + parts[IDD].Placed.ToString() + ")   MaxSQ = " + CutO.GET_MAX_SQ.ToString());
+        }
         return ID;
     }
     public void Add_Line_to_Parent(OldModel.Line2D Parent, OldModel.Line2D Child)
