@@ -36,7 +36,7 @@ public class GlobalParameters : MonoBehaviour
     public bool AutoSaving = true;
     public bool KeyboardON = true;
 
-    public string FontFilePath = Path.Combine(Application.streamingAssetsPath, "OpenSans.font");
+    public string FontFilePath;
 
     public int FILE_SORTING =2;
 
@@ -60,6 +60,11 @@ public class GlobalParameters : MonoBehaviour
     private WindowsManager WM
     {
         get { return this.GetComponent<WindowsManager>(); }
+    }
+
+    void Awake()
+    {
+        FontFilePath = Path.Combine(Application.streamingAssetsPath, "OpenSans.font");
     }
 
     void Start()
