@@ -2000,7 +2000,10 @@ public class Cut2D_Utils
 
         Get_ID_LD_WD(parts, id, out ID, out LD, out WD);
 
-        Debug.Log("StartPart " + (ID + 1).ToString() + ".  " + LD.ToString() + "x" + WD.ToString() + " - " + parts[ID].Qty.ToString() + " (" + parts[ID].Placed.ToString() + ")   MaxSQ = " + CutO.GET_MAX_SQ.ToString());
+        if (ID != -1)
+        {
+            Debug.Log("StartPart " + (ID + 1).ToString() + ".  " + LD.ToString() + "x" + WD.ToString() + " - " + parts[ID].Qty.ToString() + " (" + parts[ID].Placed.ToString() + ")   MaxSQ = " + CutO.GET_MAX_SQ.ToString());
+        }
 
         return id;
     }
