@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;// Required when using Event data.
 
 
 
-public class ToggleSelectScript : MonoBehaviour, ISelectHandler
+public class ToggleSelectScript : MonoBehaviour, ISelectHandler, IDeselectHandler
            // required interface when using the OnSelect method.
 {
     WindowsManager WM;
