@@ -631,7 +631,7 @@ public class AppSettingsScript : MonoBehaviour
 
     bool Check_Folder(string folder)
     {
-        if (new DirectoryInfo(folder).Exists)
+        if (Directory.Exists(folder))
         {
             return true;
         }
