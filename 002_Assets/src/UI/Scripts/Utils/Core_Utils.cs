@@ -302,10 +302,10 @@ public static class Core_Utils
 
                         if (Size.IndexOf(" ") != -1)
                         {
-                            num29 = (int)Math.Round((double)float.Parse(Size.Substring(0, Size.IndexOf(" ")), NumberFormatInfo.InvariantInfo));
+                            num29 = float.Parse(Size.Substring(0, Size.IndexOf(" ")), NumberFormatInfo.InvariantInfo);
                         }
                         else if (Size.IndexOf("/") == -1)
-                            num29 = (int)Math.Round((double)float.Parse(Size, NumberFormatInfo.InvariantInfo));
+                            num29 = float.Parse(Size, NumberFormatInfo.InvariantInfo);
 
                         if (Size.IndexOf("/") != -1)
                         {
@@ -320,7 +320,7 @@ public static class Core_Utils
                         }
                         else
                         {
-                            str1 = num29.ToString() ?? "";
+                            str1 = num29.ToString(NumberFormatInfo.InvariantInfo) ?? "";
                         }
 
                         break;
