@@ -25,6 +25,7 @@ public class Linear : MonoBehaviour
 
     public void startCut()
     {
+        Sums = GetSums();
         LLines lines = Cut(3000, W, C);
 
         lines.DebugLines();
@@ -136,6 +137,7 @@ public class Linear : MonoBehaviour
 
     LLines Cut(int size, List<int> widthes, List<int> counts)
     {
+        counts = new List<int>(counts);
         LLines lines = new LLines();
         while (SearchSize(size, widthes, counts) != -1)
         {
