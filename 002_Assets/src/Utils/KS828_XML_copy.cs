@@ -337,7 +337,7 @@ public class KS828_XML_copy : MonoBehaviour
                     //резка заготовок
                     Debug.Log("Резка заготовок PC = " + treg_bar_3.PartIDs.Count);
                     int iter = 0;
-                    for (int j1 = 0; j1 < 2; j1++)
+                    for (int j1 = 0; treg_bar_3.PartIDs.Count > 0; j1++)
                     {
                         Debug.Log("Проход цикла резки заготовок "+j1);
                         iter++;
@@ -451,6 +451,7 @@ public class KS828_XML_copy : MonoBehaviour
                                     no1.AppendChild(p);
                                     Bar bar = new Bar(cll1, active_bar, layer, false, no_id, true,false);
                                     active_bar.Childs.Add(bar);
+                                    kY = kY + cll1.W + blade;
 
 
                                     Debug.Log("Отрезал заготовку12 " + cll1.L + "x" + cll1.W + "  PC = " + cll1.PartIDs.Count);
@@ -535,6 +536,7 @@ public class KS828_XML_copy : MonoBehaviour
                         else
                         {
                             Debug.Log("Резка заготовок. Нет деталей!");
+                            break;
                         }
                     }
                     panel.AppendChild(no1);
@@ -570,7 +572,7 @@ public class KS828_XML_copy : MonoBehaviour
     }
 
         doc.AppendChild(project);
-        doc.Save(@"D:\Temp\temp.txt");
+        doc.Save(path);
         Debug.Log("----------------- END TEST XML _-------------------");
     }
 
