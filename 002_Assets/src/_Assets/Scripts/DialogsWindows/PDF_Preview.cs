@@ -24,6 +24,8 @@ public class PDF_Preview_Script : MonoBehaviour {
     float zoom = 1f;
     Toggle[] Preview_Toggles;
     int PageCount;
+    Sprite pageSprite;
+    Texture2D pageTexture;
 
     // Start is called before the first frame update
     void Start() { }
@@ -93,6 +95,9 @@ public class PDF_Preview_Script : MonoBehaviour {
             PageView.GetComponent<RectTransform>().offsetMin = new Vector2(0, -297 * scale);
             Sprite ss = Sprite.Create(tt, new Rect(0, 0, tt.width, tt.height), new Vector2(0, 0));
             PageView.GetComponent<Image>().sprite = ss;
+            if (pageSprite != null) { Destroy(pageSprite); Destroy(pageTexture); }
+            pageSprite = ss;
+            pageTexture = tt;
             ActivePage = page;
             PageNumber_IF.text = ActivePage.ToString();
         }
