@@ -44,6 +44,7 @@ namespace OldModel
             Parts_Crds = new List<Crd2D>();
             Childs = new List<Line2D>();
             REZ = rez;
+            local_crd = Local_Coords;
         }
     }
 }
