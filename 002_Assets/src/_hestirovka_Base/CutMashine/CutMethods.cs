@@ -251,6 +251,8 @@ public class CutMethods
             int iSmallSnip = Find_Small_Snip_OLD(o);
             if (iSmallSnip == -1)
             {
+                if (!SimpleFindPart_OLD(o, o.parameters.ListLength_U - o.parameters.Padding_U * 2, o.parameters.ListWidth_U - o.parameters.Padding_U * 2))
+                    break;
                 AddListOLD(o);
                 SetMinimals(o);
                 continue;
@@ -685,6 +687,8 @@ public class CutMethods
             i_SS = Find_Small_Snip_OLD(o);
             if (i_SS == -1)
             {
+                if (!SimpleFindPart_OLD(o, o.parameters.ListLength_U - o.parameters.Padding_U * 2, o.parameters.ListWidth_U - o.parameters.Padding_U * 2))
+                    break;
                 AddListOLD(o);
                 SetMinimals(o);
                 continue;
