@@ -922,7 +922,7 @@ public class XlsImportScript : MonoBehaviour, IPointerEnterHandler, IPointerExit
         for (int cell = 0; cell < Table.ColumnsCount; cell++)
         {
 
-            float w = Mathf.Abs(Table.ColumnsWidth[cell] * 8);
+            float w = (Table.ColumnsWidth != null) ? Mathf.Abs(Table.ColumnsWidth[cell] * 8) : CellPrefab.GetComponent<RectTransform>().rect.width;
 
             Cell = Instantiate(CellPrefab);
             Cell.transform.SetParent(Row.transform, false);
@@ -960,7 +960,7 @@ public class XlsImportScript : MonoBehaviour, IPointerEnterHandler, IPointerExit
                             str = false;
                             while (!str)
                             {
-                                if (text[startIndex + 1].Equals(' '))
+                                if ((startIndex + 1 < text.Length) && text[startIndex + 1].Equals(' '))
                                 {
                                     text = text.Remove(startIndex + 1, 1);
 
@@ -973,7 +973,7 @@ public class XlsImportScript : MonoBehaviour, IPointerEnterHandler, IPointerExit
                             str = false;
                             while (!str)
                             {
-                                if (text[startIndex + 1].Equals(' '))
+                                if ((startIndex + 1 < text.Length) && text[startIndex + 1].Equals(' '))
                                 {
                                     text = text.Remove(startIndex + 1, 1);
                                 }
@@ -1323,7 +1323,7 @@ public bool CheckCellInSelectedRect( GameObject cell )
                     if ((RowsView[j] != null) && (Mathf.FloorToInt(RowsView[j].transform.localPosition.y / 26 * -1) < startRowView))
                     {
 
-                        for (int i = 0; i < Book.Tables[ActivePage].ColumnsCount; i++)
+                        for (int i = 0; (i < Book.Tables[ActivePage].ColumnsCount) && (i < Book.Tables[ActivePage].Rows[j].Cells.Count); i++)
                         {
                             Book.Tables[ActivePage].Rows[j].Cells[i].value = RowsView[j].transform.GetChild(i).GetComponentInChildren<Text>().text; 
                         }
@@ -1366,7 +1366,7 @@ public bool CheckCellInSelectedRect( GameObject cell )
                         if ((RowsView[j] != null) && (Mathf.FloorToInt(RowsView[j].transform.localPosition.y / 26 * -1 + 1) > endRowView))
                         {
 
-                            for (int i = 0; i < Book.Tables[ActivePage].ColumnsCount; i++)
+                            for (int i = 0; (i < Book.Tables[ActivePage].ColumnsCount) && (i < Book.Tables[ActivePage].Rows[j].Cells.Count); i++)
                             {
                                 Book.Tables[ActivePage].Rows[j].Cells[i].value = RowsView[j].transform.GetChild(i).GetComponentInChildren<Text>().text;
                             }
@@ -1973,19 +1973,19 @@ public bool CheckCellInSelectedRect( GameObject cell )
 
                 // Check
 
-                if (rows[rowN].Cells[PARTS_LENGTH_COLUMN_ADR].value == "" | rows[rowN].Cells[PARTS_LENGTH_COLUMN_ADR].value == null)
+                if (GetCellValue(rows[rowN], PARTS_LENGTH_COLUMN_ADR) == "" | GetCellValue(rows[rowN], PARTS_LENGTH_COLUMN_ADR) == null)
                     {
                         rowCheck = false;
                     }
                 
 
-                if (rows[rowN].Cells[PARTS_WIDTH_COLUMN_ADR].value == "" | rows[rowN].Cells[PARTS_WIDTH_COLUMN_ADR].value == null)
+                if (GetCellValue(rows[rowN], PARTS_WIDTH_COLUMN_ADR) == "" | GetCellValue(rows[rowN], PARTS_WIDTH_COLUMN_ADR) == null)
                     {
                         rowCheck = false;
                     }
 
                Debug.Log("ROW " + rowN + " 1  rowCheck = " + rowCheck);
-               Debug.Log("Value in cell   L " + rows[rowN].Cells[PARTS_LENGTH_COLUMN_ADR].value + "   W " + rows[rowN].Cells[PARTS_WIDTH_COLUMN_ADR].value);
+               Debug.Log("Value in cell   L " + GetCellValue(rows[rowN], PARTS_LENGTH_COLUMN_ADR) + "   W " + GetCellValue(rows[rowN], PARTS_WIDTH_COLUMN_ADR));
 
                 if (rowCheck)
                 {
@@ -2093,7 +2093,7 @@ public bool CheckCellInSelectedRect( GameObject cell )
                     tempPart.Sq_U = tempPart.Length_U * tempPart.Width_U;
 
 
-                    if ((PARTS_COUNT_COLUMN_ADR >= 0) && Int32.TryParse(rows[rowN].Cells[PARTS_COUNT_COLUMN_ADR].value, out PAMT))
+                    if ((PARTS_COUNT_COLUMN_ADR >= 0) && Int32.TryParse(GetCellValue(rows[rowN], PARTS_COUNT_COLUMN_ADR), out PAMT))
                     {
                         tempPart.Amount = PAMT * _qty;
                     }
@@ -2104,7 +2104,7 @@ public bool CheckCellInSelectedRect( GameObject cell )
 
 
 
-                    if ((PARTS_NAME_COLUMN_ADR >= 0) && (rows[rowN].Cells[PARTS_NAME_COLUMN_ADR].value != null))
+                    if ((PARTS_NAME_COLUMN_ADR >= 0) && (GetCellValue(rows[rowN], PARTS_NAME_COLUMN_ADR) != null))
                     {
                         tempPart.Name = rows[rowN].Cells[PARTS_NAME_COLUMN_ADR].value;
                     }
@@ -2117,7 +2117,7 @@ public bool CheckCellInSelectedRect( GameObject cell )
                     if (PARTS_ROTATE_COLUMN_ADR >= 0)
                     {
 
-                        string tStr = rows[rowN].Cells[PARTS_ROTATE_COLUMN_ADR].value;
+                        string tStr = GetCellValue(rows[rowN], PARTS_ROTATE_COLUMN_ADR);
 
                         if (ActiveTemplate == XLS_Template.Blanc)
                         {
@@ -2132,7 +2132,7 @@ public bool CheckCellInSelectedRect( GameObject cell )
                         }
                        else if (ActiveTemplate == XLS_Template.RedKit)
                         {
-                            if ( (tStr.Equals("НЕТ")) || (tStr.Equals("Нет")) || (tStr.Equals("нет")) )
+                            if ( (tStr == "НЕТ") || (tStr == "Нет") || (tStr == "нет") )
                             {
                                 tempPart.Turn = false;
                             }
@@ -2182,83 +2182,83 @@ public bool CheckCellInSelectedRect( GameObject cell )
                      if ((ActiveTemplate == XLS_Template.Basis) || (ActiveTemplate == XLS_Template.RedKit) )
                     {
 
-                       if ((PARTS_EDGING_L1_T1 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_L1_T1].value).Equals(edge1_s)))
+                       if ((PARTS_EDGING_L1_T1 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_L1_T1) == edge1_s))
                             { e1++; }
 
-                        if ((PARTS_EDGING_L2_T1 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_L2_T1].value).Equals(edge1_s)))
+                        if ((PARTS_EDGING_L2_T1 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_L2_T1) == edge1_s))
                             { e2++; }
 
-                        if ((PARTS_EDGING_L1_T1 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_L1_T1].value).Equals(edge2_s)))
+                        if ((PARTS_EDGING_L1_T1 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_L1_T1) == edge2_s))
                             { sl1++; }
 
-                        if ((PARTS_EDGING_L2_T1 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_L2_T1].value).Equals(edge2_s)))
+                        if ((PARTS_EDGING_L2_T1 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_L2_T1) == edge2_s))
                             { sl2++; }
 
-                        if ((PARTS_EDGING_L1_T2 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_L1_T2].value).Equals(edge1_s)))
+                        if ((PARTS_EDGING_L1_T2 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_L1_T2) == edge1_s))
                             { e1++; }
 
-                        if ((PARTS_EDGING_L2_T2 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_L2_T2].value).Equals(edge1_s)))
+                        if ((PARTS_EDGING_L2_T2 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_L2_T2) == edge1_s))
                             { e2++; }
 
-                        if ((PARTS_EDGING_L1_T2 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_L1_T2].value).Equals(edge2_s)))
+                        if ((PARTS_EDGING_L1_T2 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_L1_T2) == edge2_s))
                             { sl1++; }
 
-                        if ((PARTS_EDGING_L2_T2 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_L2_T2].value).Equals(edge2_s)))
+                        if ((PARTS_EDGING_L2_T2 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_L2_T2) == edge2_s))
                             { sl2++; }
 
 
-                        if ((PARTS_EDGING_W1_T1 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_W1_T1].value).Equals(edge1_s)))
+                        if ((PARTS_EDGING_W1_T1 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_W1_T1) == edge1_s))
                             { e3++; }
 
-                        if ((PARTS_EDGING_W2_T1 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_W2_T1].value).Equals(edge1_s)))
+                        if ((PARTS_EDGING_W2_T1 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_W2_T1) == edge1_s))
                             { e4++; }
 
-                        if ((PARTS_EDGING_W1_T1 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_W1_T1].value).Equals(edge2_s)))
+                        if ((PARTS_EDGING_W1_T1 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_W1_T1) == edge2_s))
                             { sw1++; }
 
-                        if ((PARTS_EDGING_W2_T1 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_W2_T1].value).Equals(edge2_s)))
+                        if ((PARTS_EDGING_W2_T1 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_W2_T1) == edge2_s))
                             { sw2++; }
 
-                        if ((PARTS_EDGING_W1_T2 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_W1_T2].value).Equals(edge1_s)))
+                        if ((PARTS_EDGING_W1_T2 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_W1_T2) == edge1_s))
                             { e3++; }
                      
-                        if ((PARTS_EDGING_W2_T2 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_W2_T2].value).Equals(edge1_s)))
+                        if ((PARTS_EDGING_W2_T2 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_W2_T2) == edge1_s))
                             { e4++; }
 
-                        if ((PARTS_EDGING_W1_T2 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_W1_T2].value).Equals(edge2_s)))
+                        if ((PARTS_EDGING_W1_T2 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_W1_T2) == edge2_s))
                             { sw1++; }
 
-                        if ((PARTS_EDGING_W2_T2 >= 0) && ((rows[rowN].Cells[PARTS_EDGING_W2_T2].value).Equals(edge2_s)))
+                        if ((PARTS_EDGING_W2_T2 >= 0) && (GetCellValue(rows[rowN], PARTS_EDGING_W2_T2) == edge2_s))
                             { sw2++; }
 
                     }
                     else
                     {
                         if ((PARTS_EDGING_L1_T1 >= 0))
-                            { e1 = GetEdgingValue(rows[rowN].Cells[PARTS_EDGING_L1_T1].value); }
+                            { e1 = GetEdgingValue(GetCellValue(rows[rowN], PARTS_EDGING_L1_T1)); }
 
                         if ((PARTS_EDGING_L2_T1 >= 0))
-                            { e2 = GetEdgingValue(rows[rowN].Cells[PARTS_EDGING_L2_T1].value); }
+                            { e2 = GetEdgingValue(GetCellValue(rows[rowN], PARTS_EDGING_L2_T1)); }
 
                         if ((PARTS_EDGING_L1_T2 >= 0))
-                            { sl1 = GetEdgingValue(rows[rowN].Cells[PARTS_EDGING_L1_T2].value); }
+                            { sl1 = GetEdgingValue(GetCellValue(rows[rowN], PARTS_EDGING_L1_T2)); }
 
                         if ((PARTS_EDGING_L2_T2 >= 0))
-                            { sl2 = GetEdgingValue(rows[rowN].Cells[PARTS_EDGING_L2_T2].value); }
+                            { sl2 = GetEdgingValue(GetCellValue(rows[rowN], PARTS_EDGING_L2_T2)); }
 
 
 
                         if ((PARTS_EDGING_W1_T1 >= 0))
-                            { e3 = GetEdgingValue(rows[rowN].Cells[PARTS_EDGING_W1_T1].value); }
+                            { e3 = GetEdgingValue(GetCellValue(rows[rowN], PARTS_EDGING_W1_T1)); }
 
                         if ((PARTS_EDGING_W2_T1 >= 0))
-                            { e4 = GetEdgingValue(rows[rowN].Cells[PARTS_EDGING_W2_T1].value); }
+                            { e4 = GetEdgingValue(GetCellValue(rows[rowN], PARTS_EDGING_W2_T1)); }
 
                         if ((PARTS_EDGING_W1_T2 >= 0))
-                            { sw1 = GetEdgingValue(rows[rowN].Cells[PARTS_EDGING_W1_T2].value); }
+                            { sw1 = GetEdgingValue(GetCellValue(rows[rowN], PARTS_EDGING_W1_T2)); }
 
                         if ((PARTS_EDGING_W2_T2 >= 0))
-                            { sw2 = GetEdgingValue(rows[rowN].Cells[PARTS_EDGING_W2_T2].value); }
+                            { sw2 = GetEdgingValue(GetCellValue(rows[rowN], PARTS_EDGING_W2_T2)); }
                     }
 
 
@@ -2563,19 +2563,19 @@ public bool CheckCellInSelectedRect( GameObject cell )
         Gr_W = 0;
 
         if (PARTS_GROOVES_L1 >= 0)
-            { Gr_L = GetGroves_in_Cell(Row.Cells[PARTS_GROOVES_L1].value); }
+            { Gr_L = GetGroves_in_Cell(GetCellValue(Row, PARTS_GROOVES_L1)); }
        
 
         if (PARTS_GROOVES_L2 >= 0)
-            { Gr_L += GetGroves_in_Cell(Row.Cells[PARTS_GROOVES_L2].value); }
+            { Gr_L += GetGroves_in_Cell(GetCellValue(Row, PARTS_GROOVES_L2)); }
         
 
         if (PARTS_GROOVES_W1 >= 0)
-            { Gr_W = GetGroves_in_Cell(Row.Cells[PARTS_GROOVES_W1].value); }
+            { Gr_W = GetGroves_in_Cell(GetCellValue(Row, PARTS_GROOVES_W1)); }
         
 
         if (PARTS_GROOVES_W2 >= 0)
-            { Gr_W += GetGroves_in_Cell(Row.Cells[PARTS_GROOVES_W2].value); }
+            { Gr_W += GetGroves_in_Cell(GetCellValue(Row, PARTS_GROOVES_W2)); }
 
         if (Gr_L > 2) { Gr_L = 2; }
 
@@ -2584,6 +2584,12 @@ public bool CheckCellInSelectedRect( GameObject cell )
         return;
     }
 
+
+    private string GetCellValue(XLS_Row row, int col)
+    {
+        if ((col < 0) || (col >= row.Cells.Count)) { return null; }
+        return row.Cells[col].value;
+    }
 
     int GetGroves_in_Cell(string CellValue)
     {
@@ -2944,6 +2950,8 @@ public bool CheckCellInSelectedRect( GameObject cell )
         {
             Table_Headers[tempInt].GetComponentInChildren<Dropdown>().value = P_DD_Qty;
         }
+
+        if (!LOAD_PARTS_CHECK) { return; }
 
         tempInt = PlayerPrefs.GetInt("PARTS_NAME_COLUMN_ADRES", -1);
 
