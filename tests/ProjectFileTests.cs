@@ -57,6 +57,23 @@ public class ProjectFileTests
     }
 
     [Fact]
+    public void SaveAs_IntoAFolderThatIsGone_KeepsTheDialogOpen_AndTheOldName()
+    {
+        GameObject gi = Play.Start();
+        gi.GetComponent<GlobalParameters>().Set_Order(Orders.Make("2800", "2070", "4", "10", ("600", "400", 2, true)), Play.NewDir(), "old.sct");
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.SAVE_AS_FILE_DIALOG);
+        Play.Steps(2);
+        NewDialogScript dialog = Object.FindObjectOfType<NewDialogScript>();
+        dialog.ActivePathText.text = Path.Combine(Play.NewDir(), "gone");
+        dialog.IF.text = "new";
+        dialog.OK_Click();
+        Play.Steps(2);
+        Assert.True(Object.FindObjectOfType<NewDialogScript>() != null);
+        Assert.Equal("old.sct", GameObject.Find("ActiveFileNameText").GetComponent<UnityEngine.UI.Text>().text);
+        Play.Quit();
+    }
+
+    [Fact]
     public void Folders_AreCreatedAndDeleted_ThroughIOScript()
     {
         GameObject gi = Play.Start();

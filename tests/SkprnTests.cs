@@ -41,6 +41,22 @@ public class SkprnTests
     }
 
     [Fact]
+    public void Print_WithNoPrinterToPrintOn_IsAPrintError()
+    {
+        string d = NewDir();
+        string png = Path.Combine(d, "1.png");
+        using (var bmp = new Bitmap(21, 30))
+            bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+        File.WriteAllLines(Path.Combine(d, "111"), new[] { "", "1", png });
+        // no print server answers: there is no default printer
+        var psi = new ProcessStartInfo(Skprn, "\"" + d + "\" -print") { UseShellExecute = false };
+        psi.EnvironmentVariables["CUPS_SERVER"] = Path.Combine(d, "no_cups.sock");
+        var p = Process.Start(psi);
+        p.WaitForExit(120000);
+        Assert.Equal(252, p.ExitCode);
+    }
+
+    [Fact]
     public void Print_TwoPngs_GivesTwoPagePdfWithImages()
     {
         string d = NewDir();
