@@ -523,7 +523,8 @@ public class Print_Script : MonoBehaviour {
 			if (PrintDoc.PrinterSettings.IsValid) {
 				// непосредственно сама печать.
 				PrintDoc.Print ();
-			}
+			} else
+				result = false;
 			PrintDoc.Dispose ();
 			Deb ("Internal Printing - OK" + "   Printer - " + PrinterName);
 		} catch (Exception ex1) {
