@@ -246,6 +246,8 @@ public class PrintWindowScript : MonoBehaviour
                 {
                     pdd.Print();
                 }
+                else
+                    result = false;
 
 
                 pdd.Dispose();
