@@ -274,7 +274,8 @@ public class PrintWindowScript : MonoBehaviour
         System.Drawing.Image i = null;
         using (var ms = new MemoryStream(GetPNG(PageNumber, width, height)))
         {
-            i = System.Drawing.Image.FromStream(ms);
+            using (var tmp = System.Drawing.Image.FromStream(ms))
+                i = new System.Drawing.Bitmap(tmp);
         }
 
         return i;
