@@ -478,7 +478,7 @@ public class KS828_XML  : MonoBehaviour {
 
 									Bar b=new Bar( new_line,ActiveParent,layer,false,id,true,false);
 									ActiveParent.Childs.Add( b );
-									kY=kY+w;
+									kY=kY+w+blade_size;
 										Debug.Log("Отрезал заготовку12 "+new_line.L.ToString()+"x"+new_line.W.ToString()+ "  PC = "+ new_line.PartIDs.Count);
 								}
 								id++;
