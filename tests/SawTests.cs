@@ -37,4 +37,16 @@ public class SawTests
         Assert.Equal("4", (string)ksPanel.Attribute("saw"));
         Assert.Equal(PartCuts(panel), PartCuts(ksPanel));
     }
+
+    [Fact]
+    public void KdtXml_HasEveryPart_WhenABlankTakesAPartAndTheGapBesideIt()
+    {
+        // Width algorithm: the row of 400x300 under the 2000x600 strips is cut in blanks of a part and the gap beside it.
+        Order o = Orders.Make("2800", "2070", "4", "10", ("2000", "600", 2, false), ("600", "500", 6, false), ("400", "300", 12, false));
+        o.parameters.Algoritm = Constants.ALGORITM_WIDTH;
+        CuttingTests.Cut(o);
+        string dir = Play.NewDir(), name, error;
+        new KDT_PostProcessor().OPT_XML(o, dir, "", new KDT_Export_Parameters(false, true, false, false, 100, 100), out name, out error);
+        Assert.Equal(20, Panel(Path.Combine(dir, name + ".xml")).Parent.Elements().Sum(panel => PartCuts(panel).Length));
+    }
 }
