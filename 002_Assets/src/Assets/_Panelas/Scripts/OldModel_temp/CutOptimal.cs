@@ -195,6 +195,10 @@ namespace OldModel_temp
             while (Helper.FastFindFirstPart(parts, Length_to_Cut, Width_to_Cut))
             {
                 CutSheet O_sheet = GetCutSheet(parts, cpar, LW16);
+                if (O_sheet.BasePanel.Lines.Count == 0)
+                {
+                    break;
+                }
                 list_sh.Add(O_sheet);               
                 sh++;
                 list++;
