@@ -579,7 +579,7 @@ public class ResultsStartScript : MonoBehaviour
                 s1 = alg2.GetCSheet_WIDTH_CUT(ParsCSV, L, W, S, P, lnfl, false, S, lw, parTimeElapsed1,
                     parTimeElapsedSum1, out parTimeElapsedSum1);
 
-                if (s1 != null)
+                if (s1 != null && s1.Lines.Count > 0)
                 {
                     Result.Add(s1);
                 }
