@@ -16,6 +16,40 @@ public class OlderTests
     }
 
     [Fact]
+    public void OlderCutters_DebugCut_End_WhenAPartFitsTheSheetButNotInsideTheOffsets()
+    {
+        // the 2790 part is kept for the uncut remnant (remnants first), fits the sheet, but not the sheet less two offsets
+        var cutters = new System.Func<Order, object>[] {
+            o => new OldModel_temp.CutLength_NG().Debug_Cut(o, false, false, true, true),
+            o => new OldModel_temp.NGLength_Alg().Debug_Cut(o, false, false, true, true),
+            o => new OldModel_temp.CutWidth_16().Debug_Cut(o, false, false, true, true),
+            o => new OldModel_temp.CutWidth_Alg().Debug_Cut(o, false, false, true, true),
+            o => new OldModel_temp.CutOptimal().Debug_Cut(o, false, false, true, true) };
+        foreach (var cut in cutters)
+        {
+            Order o = Orders.Make("2800", "2070", "4", "10", ("600", "400", 2, true), ("2790", "500", 1, false));
+            o.parameters.SnipsCutFirst = true;
+            Orders.AddSnip(o, "2800", "2070", 1);
+            Sk_Utils.ClearCuttingInfo(o);
+            Assert.True(System.Threading.Tasks.Task.Run(() => cut(o)).Wait(20000), "cutting did not end");
+            Assert.Equal(2, o.PartsPlased);
+        }
+        Order m = Orders.Make("2800", "2070", "4", "10", ("600", "400", 2, true), ("2790", "500", 1, false));
+        Assert.True(System.Threading.Tasks.Task.Run(() => CutMethods.GetMaps(3, m, true)).Wait(20000), "cutting did not end");
+        Assert.Equal(2, m.PartsPlased);
+    }
+
+    [Fact]
+    public void OlderCutter_DebugCut_CutsA650WidePart()
+    {
+        Order o = Orders.Make("2800", "2070", "4", "10", ("1000", "650", 2, false));
+        Sk_Utils.ClearCuttingInfo(o);
+        new OldModel_temp.CutOptimal().Debug_Cut(o, false, false, true, true);
+        Assert.Equal(2, o.PartsPlased);
+        CuttingTests.CheckLayout(o);
+    }
+
+    [Fact]
     public void AppState_ReadsTheSavedUnitsSheetsAndLanguage()
     {
         Play.Start();
