@@ -55,7 +55,7 @@ public class L_Perfect : MonoBehaviour
                     d = false; t = false; o = false; c = false;
                     if(tas_w <= min_o_l)
                     {
-                        if (j == Fin_C)
+                        if (j <= Fin_C)
                             d = true;
                     }
                     else
