@@ -317,7 +317,7 @@ namespace OldModel
         {
             int C = LO / L;
 
-            if ((LO - L * C - B * (C - 1)) < 0)
+            while ((LO - L * C - B * (C - 1)) < 0)
             {
                 C--;
             }
