@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -47,6 +48,23 @@ public class OlderTests
         new OldModel_temp.CutOptimal().Debug_Cut(o, false, false, true, true);
         Assert.Equal(2, o.PartsPlased);
         CuttingTests.CheckLayout(o);
+    }
+
+    [Fact]
+    public void OlderLinearCutter_CutsItsWidthsAgain_OnASecondStart()
+    {
+        Linear linear = new GameObject("Linear").AddComponent<Linear>();
+        linear.startCut();
+        linear.startCut1();
+        linear.startCut1();
+    }
+
+    [Fact]
+    public void OlderLineCutter_ReturnsTheFilledLine_OrNoneWhenThePartsCanNotFillIt()
+    {
+        L_Perfect perfect = new GameObject("L_Perfect").AddComponent<L_Perfect>();
+        Assert.Equal(new[] { 1200, 600, 600 }, perfect.Get_Lines_Widthes(new List<int> { 600 }, new[] { 3 }, 1250, 4));
+        Assert.Empty(perfect.Get_Lines_Widthes(new List<int> { 500 }, new[] { 2 }, 3000, 4));
     }
 
     [Fact]
