@@ -33,7 +33,7 @@ public class PDF_DialogScript : MonoBehaviour
     public int Sorting = 1;
     private GlobalParameters GP;
     private WindowsManager WM;
-    private Color Gray, White;
+    private Color Gray = Constants.Gray, White = Constants.White;
     #region Unity Functions
     // Use this for initialization
     void Start()
