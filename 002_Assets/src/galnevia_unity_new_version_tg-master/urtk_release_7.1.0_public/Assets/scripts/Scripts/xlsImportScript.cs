@@ -574,7 +574,7 @@ public class XlsImportScript : MonoBehaviour, IPointerEnterHandler, IPointerExit
                                 oneIsSelected++;
                             }
 
-                            if (oneIsSelected >= 2)
+                            if ((oneIsSelected >= 2) && (Column.GetComponent<Dropdown>().value == HeaderContainer.transform.GetChild(i).GetComponent<Dropdown>().value))
                             {
                                 HeaderContainer.transform.GetChild(i).GetComponent<Dropdown>().value = 0;
                             }
