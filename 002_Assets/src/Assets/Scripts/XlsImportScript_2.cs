@@ -673,7 +673,7 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
         {
             Cell = Instantiate(CellPrefab) as GameObject;
             Cell.transform.SetParent(Row.transform, false);
-            Cell.GetComponent<RectTransform>().sizeDelta = new Vector2(Mathf.Abs(current_Table.ColumnsWidth[j] * 8), Cell.GetComponent<RectTransform>().rect.height);
+            Cell.GetComponent<RectTransform>().sizeDelta = new Vector2((current_Table.ColumnsWidth != null) ? Mathf.Abs(current_Table.ColumnsWidth[j] * 8) : Cell.GetComponent<RectTransform>().rect.width, Cell.GetComponent<RectTransform>().rect.height);
 
             Cell.name = "xlsCell_" + i + "_" + j;
             Cell.GetComponentInChildren<Text>().gameObject.name = "xlsText_" + i + "_" + j;
@@ -946,7 +946,7 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
                 {
                     if (RowsView[i] != null && Mathf.FloorToInt(RowsView[i].transform.localPosition.y / 26 * (-1)) < startRowView)
                     {
-                        for (int j = 0; j < Book.Tables[ActivePage].ColumnsCount; j++)
+                        for (int j = 0; j < Book.Tables[ActivePage].ColumnsCount && j < Book.Tables[ActivePage].Rows[i].Cells.Count; j++)
                         {
                             Book.Tables[ActivePage].Rows[i].Cells[j].value = RowsView[i].transform.GetChild(j).GetComponentInChildren<Text>().text;
                         }
@@ -986,7 +986,7 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
                 {
                     if (RowsView[i] != null && Mathf.FloorToInt(RowsView[i].transform.localPosition.y / 26 * (-1) + 1) > endRowView)
                     {
-                        for (int j = 0; j < Book.Tables[ActivePage].ColumnsCount; j++)
+                        for (int j = 0; j < Book.Tables[ActivePage].ColumnsCount && j < Book.Tables[ActivePage].Rows[i].Cells.Count; j++)
                         {
                             Book.Tables[ActivePage].Rows[i].Cells[j].value = RowsView[i].transform.GetChild(j).GetComponentInChildren<Text>().text;
                         }
@@ -1462,10 +1462,10 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
             for (int i = startRow; i <= endRow; i++)
             {
                 LOAD_PART = true;
-                if (Rows[i].Cells[p_Length_Column].value == "" || Rows[i].Cells[p_Length_Column].value.Equals((string)null))
+                if (Rows[i].Cells[p_Length_Column].value == "" || Rows[i].Cells[p_Length_Column].value == null)
                     LOAD_PART = false;
 
-                if (Rows[i].Cells[p_Width_Column].value == "" || Rows[i].Cells[p_Width_Column].value.Equals((string)null))
+                if (Rows[i].Cells[p_Width_Column].value == "" || Rows[i].Cells[p_Width_Column].value == null)
                     LOAD_PART = false;
 
                 if (LOAD_PART)
@@ -1566,12 +1566,12 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
                     else
                         p.Amount = 0;
 
-                    if (p_Name_Column >= 0 && (!Rows[i].Cells[p_Name_Column].value.Equals((string)null)))
+                    if (p_Name_Column >= 0 && (Rows[i].Cells[p_Name_Column].value != null))
                         p.Name = Rows[i].Cells[p_Name_Column].value;
                     else
                         p.Name = "";
 
-                    if (p_Rotate_Column >= 0 && (!Rows[i].Cells[p_Rotate_Column].value.Equals((string)null)) && (Rows[i].Cells[p_Rotate_Column].value != "") && (Rows[i].Cells[p_Rotate_Column].value != " "))
+                    if (p_Rotate_Column >= 0 && (Rows[i].Cells[p_Rotate_Column].value != null) && (Rows[i].Cells[p_Rotate_Column].value != "") && (Rows[i].Cells[p_Rotate_Column].value != " "))
                         p.Turn = true;
                     else
                         p.Turn = false;
@@ -1702,10 +1702,10 @@ public class XlsImportScript_2 : MonoBehaviour, IPointerEnterHandler, IPointerEx
             for (int i = startRow; i <= endRow; i++)
             {
                 LOAD_SNIP = true;
-                if (Rows[i].Cells[s_Length_Column].value == "" || Rows[i].Cells[s_Length_Column].value.Equals((string)null))
+                if (Rows[i].Cells[s_Length_Column].value == "" || Rows[i].Cells[s_Length_Column].value == null)
                     LOAD_SNIP = false;
 
-                if (Rows[i].Cells[s_Width_Column].value == "" || Rows[i].Cells[s_Width_Column].value.Equals((string)null))
+                if (Rows[i].Cells[s_Width_Column].value == "" || Rows[i].Cells[s_Width_Column].value == null)
                     LOAD_SNIP = false;
 
                 if (LOAD_SNIP)
