@@ -92,6 +92,37 @@ public class ImportTests
     }
 
     [Fact]
+    public void Stock_AfterSavedPartColumns_TakesTheAmountFromTheQtyColumn()
+    {
+        string dir = Play.NewDir();
+        Write(dir);
+        GlobalParameters gp = AddToProject(dir, 1, "parts.xlsx");
+        string[] saved = { "PARTS_NAME_COLUMN_ADRES", "PARTS_LENGTH_COLUMN_ADRES", "PARTS_WIDTH_COLUMN_ADRES", "PARTS_COUNT_COLUMN_ADRES", "PARTS_ROTATE_COLUMN_ADRES" };
+        for (int i = 0; i < saved.Length; i++) PlayerPrefs.SetInt(saved[i], i); // the columns an earlier parts import saved
+        var import = Object.FindObjectOfType<XlsImportScript>();
+        Field<Toggle>(import, "MMToggle").isOn = true;
+        import.OnChangeUnits();
+        Field<Toggle>(import, "PartsToggle").isOn = false;
+        import.PartsSnipsToggleChange();
+        import.ChangeColumnValue(GameObject.Find("xlsColumn1"));
+        import.Select_All_Rows();
+        import.Import();
+        Assert.Equal(new[] { "720x560 2" }, gp.order.Snips.Select(x => x._length + "x" + x._width + " " + x.Amount));
+        Play.Quit();
+    }
+
+    [Fact]
+    public void Csv_QuotedFieldWithTheDelimiter_StaysOneCell()
+    {
+        string dir = Play.NewDir();
+        File.WriteAllLines(Path.Combine(dir, "quoted.csv"), new[] { "\"Side; left\";720;560;2", "Door 24\";610;305;1" });
+        bool ok;
+        string error;
+        XLS_Book book = new GarneNo.Core.Utils.CSV_Utils().Read_CSV(dir, "quoted.csv", GarneNo.Core.Utils.CSV_Delimiter.Semicolon, out ok, out error);
+        Assert.Equal(new[] { "Side; left|720|560|2", "Door 24|610|305|1" }, book.Tables[0].Rows.Select(r => string.Join("|", r.Cells.Select(c => c.value))));
+    }
+
+    [Fact]
     public void Pro100Text_AddsTheChosenRows()
     {
         string dir = Play.NewDir();
