@@ -1236,7 +1236,7 @@ public class PartsWindowScript : MonoBehaviour
     {
         for (int i = startRowView; i <= endRowView; i++)
         {
-            if (RowsView[i] != null)
+            if (i >= 0 && RowsView[i] != null)
             {
                 DestroyRow(i);
             }
@@ -1246,7 +1246,7 @@ public class PartsWindowScript : MonoBehaviour
 
         for (int i = startRowView; i <= endRowView; i++)
         {
-            InstanceRow(i);
+            if (i >= 0) InstanceRow(i);
 
         }
     }
