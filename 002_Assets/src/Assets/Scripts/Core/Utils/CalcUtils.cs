@@ -294,11 +294,11 @@ namespace GarneNo.Core.Utils
                             float IT_myinch = 0;
                             if (Size.IndexOf(" ") != -1)
                             {
-                                FDI_myinch = (int)Math.Round(float.Parse(Size.Substring(0, Size.IndexOf(" ")), numInfo));
+                                FDI_myinch = float.Parse(Size.Substring(0, Size.IndexOf(" ")), numInfo);
                             }
                             else if (Size.IndexOf("/") == -1)
                             {
-                                FDI_myinch = (int)Math.Round(float.Parse(Size, numInfo));
+                                FDI_myinch = float.Parse(Size, numInfo);
                             }
                             if (Size.IndexOf("/") != -1)
                             {
@@ -316,7 +316,7 @@ namespace GarneNo.Core.Utils
                             }
                             else
                             {
-                                ResultSize = (FDI_myinch).ToString() ?? "";
+                                ResultSize = (FDI_myinch).ToString(numInfo) ?? "";
                             }
 
                             break;
