@@ -137,4 +137,33 @@ public class WindowTests
         Assert.Equal(28000, gp.order.parameters.ListLength_U);
         Play.Quit();
     }
+
+    [Fact]
+    public void PartsTable_FourFullSheetParts_ShowTheirArea()
+    {
+        GameObject gi = Play.Start();
+        gi.GetComponent<GlobalParameters>().Set_Order(Orders.Make("2800", "2070", "4", "10", ("2780", "2050", 4, true)), Play.NewDir(), "");
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.PARTS_WINDOW);
+        Play.Steps(2);
+        Assert.Equal(22.796f, float.Parse(GameObject.Find("SqParts").GetComponent<Text>().text, System.Globalization.CultureInfo.InvariantCulture), 3);
+        Play.Quit();
+    }
+
+    [Fact]
+    public void ParametersWindow_ReloadedOnResize_KeepsManagerAndCustomer()
+    {
+        GameObject gi = Play.Start();
+        GlobalParameters gp = gi.GetComponent<GlobalParameters>();
+        gp.Set_Order(Orders.Make("2800", "2070", "4", "10"), Play.NewDir(), "");
+        gp.order.Manager = "Ivan";
+        gp.order.Customer = "ACME";
+        WindowsManager wm = gi.GetComponent<WindowsManager>();
+        wm.ChangeWindow(2);
+        Play.Steps(2);
+        wm.Set_UI_To_Screen();
+        Play.Steps(2);
+        Assert.True(Object.FindObjectOfType<ParametersScript>().ReadParameters());
+        Assert.Equal(new[] { "Ivan", "ACME" }, new[] { gp.order.Manager, gp.order.Customer });
+        Play.Quit();
+    }
 }
