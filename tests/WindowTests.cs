@@ -51,6 +51,12 @@ public class WindowTests
         settings.Projects_IF.text = "/no/such/folder";
         settings.IF_Projects_EndEdit();
         Assert.Equal(Color.red, settings.Projects_IF.GetComponent<Text>().color);
+        settings.Projects_IF.text = persistent;
+        settings.IF_Projects_EndEdit();
+        Assert.Equal(Color.black, settings.Projects_IF.GetComponent<Text>().color);
+        settings.Projects_IF.text = "";
+        settings.IF_Projects_EndEdit();
+        Assert.Equal(Color.red, settings.Projects_IF.GetComponent<Text>().color);
         settings.ClearOptions();
         Play.Quit();
         Assert.Equal(lng, Play.Start(persistent).GetComponent<GlobalParameters>().LNG);
