@@ -91,10 +91,10 @@ public class CuttingTests
         Order o = Cut(Orders.Make("2800", "2070", "4", "10", ("1200", "700", 5, true), ("600", "400", 7, true)));
         GameObject gi = Play.Start();
         gi.GetComponent<GlobalParameters>().Set_Order(o, Play.NewDir(), "view.sct");
-        gi.GetComponent<WindowsManager>().ChangeWindow(6);
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.RESULT_WINDOW);
         Play.Steps(2);
         var sizes = o.NSnips.ConvertAll(n => n._length + "x" + n._width);
-        gi.GetComponent<WindowsManager>().ChangeWindow(1);
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.FILE_MENU);
         Play.Steps(1);
         UnityEngine.Object.FindObjectOfType<MenuScript>().Click(8);
         Play.Steps(2);
@@ -109,7 +109,7 @@ public class CuttingTests
         Cut(o);
         gi = Play.Start();
         gi.GetComponent<GlobalParameters>().Set_Order(o, Play.NewDir(), "remnants.sct");
-        gi.GetComponent<WindowsManager>().ChangeWindow(8);
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.CUT_WINDOW);
         Play.Steps(2);
         Assert.Equal("1300X900 - 1 (2)", GameObject.Find("listtext-3").GetComponent<Text>().text);
         Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<PartCutScript>().Length);
@@ -129,7 +129,7 @@ public class EditorTests
         Part extra = Orders.AddPart(o, "900", "700", 1, false);
         GameObject gi = Play.Start();
         gi.GetComponent<GlobalParameters>().Set_Order(o, Play.NewDir(), "edit.sct");
-        gi.GetComponent<WindowsManager>().ChangeWindow(7);
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.EDIT_WINDOW);
         Play.Steps(2);
         EditorWindowScript editor = UnityEngine.Object.FindObjectOfType<EditorWindowScript>();
         int sheets = o.SheetCount;
@@ -154,7 +154,7 @@ public class EditorTests
         GameObject gi = Play.Start();
         gi.GetComponent<GlobalParameters>().Set_Order(o, Play.NewDir(), "edit.sct");
         WindowsManager wm = gi.GetComponent<WindowsManager>();
-        wm.ChangeWindow(6);
+        wm.ChangeWindow(Constants.RESULT_WINDOW);
         Play.Steps(2);
         float freeAndWaste = o.NSnips_Sq + o.Waste_Sq;
         wm.EditorToggle.isOn = true;
@@ -177,7 +177,7 @@ public class EditorTests
         RectTransform bottom = UnityEngine.Object.FindObjectsOfType<SnipEditScript>().First(s => o.NSnips[s.IS].Y == 14180).GetComponent<RectTransform>();
         part.OnEndDrag(new PointerEventData { position = (Vector2)bottom.position + bottom.rect.position + new Vector2(bottom.rect.width - 0.1f, 1) });
         Assert.Equal(new[] { 100, 14180 }, new[] { o.Parts[1].Coords[1].X, o.Parts[1].Coords[1].Y });
-        wm.ChangeWindow(6);
+        wm.ChangeWindow(Constants.RESULT_WINDOW);
         Play.Steps(2);
         float free = Sk_Utils.GetSq_in_KV_M(o.NSnips.Where(n => (long)n.Length_U * n.Width_U > 20000).Sum(n => (long)n.Length_U * n.Width_U));
         Assert.Equal(free, o.NSnips_Sq, 3);

@@ -50,7 +50,7 @@ public class ImportTests
         GlobalParameters gp = gi.GetComponent<GlobalParameters>();
         Order o = Orders.Make("2800", "2070", "4", "10");
         gp.Set_Order(o, dir, "");
-        gi.GetComponent<WindowsManager>().ChangeWindow(26);
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.XLS_OPEN_WINDOW);
         Play.Steps(2);
         var dialog = Object.FindObjectOfType<NewDialogScript>();
         dialog.ActivePathText.text = dir;

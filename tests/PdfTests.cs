@@ -53,7 +53,7 @@ public class PdfTests
         Order o = CutOrder();
         GameObject gi = Play.Start();
         gi.GetComponent<GlobalParameters>().Set_Order(o, Play.NewDir(), "print.sct");
-        gi.GetComponent<WindowsManager>().ChangeWindow(30);
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.PRINT_WINDOW);
         Play.Steps(3);
         Print_Script print = UnityEngine.Object.FindObjectOfType<Print_Script>();
         Assert.True(Print_Script.PageCount > 1);

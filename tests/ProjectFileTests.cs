@@ -99,7 +99,7 @@ public class ProjectFileTests
         GameObject gi = Play.Start();
         GlobalParameters gp = gi.GetComponent<GlobalParameters>();
         gp.Sheets = new List<Sheet> { new Sheet("2440", "1830") };
-        gi.GetComponent<WindowsManager>().ChangeWindow(12);
+        gi.GetComponent<WindowsManager>().ChangeWindow(Constants.OPEN_FILE_DIALOG);
         Play.Steps(2);
         NewDialogScript dialog = Object.FindObjectOfType<NewDialogScript>();
         dialog.ActivePathText.text = dir;

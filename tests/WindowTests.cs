@@ -114,7 +114,7 @@ public class WindowTests
         GameObject.Find("LRowS1").GetComponent<Text>().text = "1000";
         foreach (string typed in new[] { "28O0", "-2800" })
         {
-            wm.ChangeWindow(2);
+            wm.ChangeWindow(Constants.SETTINGS_WINDOW);
             Play.Steps(2);
             Object.FindObjectOfType<ParametersScript>().ListLength.text = typed;
             Assert.False(Object.FindObjectOfType<ParametersScript>().ReadParameters());
@@ -164,7 +164,7 @@ public class WindowTests
         gp.order.Manager = "Ivan";
         gp.order.Customer = "ACME";
         WindowsManager wm = gi.GetComponent<WindowsManager>();
-        wm.ChangeWindow(2);
+        wm.ChangeWindow(Constants.SETTINGS_WINDOW);
         Play.Steps(2);
         wm.Set_UI_To_Screen();
         Play.Steps(2);
