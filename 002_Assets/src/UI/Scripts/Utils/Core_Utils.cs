@@ -82,8 +82,8 @@ public static class Core_Utils
     /// <returns>Converted size as string</returns>
     public static string ConvertSize(string Size, Dimensions_Units oldUnits, Dimensions_Units newUnits)
     {
-        string str1 = "";
-        NumberFormatInfo numberFormat1 = NumberFormatInfo.InvariantInfo;
+        string result = "";
+        NumberFormatInfo numberFormat = NumberFormatInfo.InvariantInfo;
         CultureInfo invariantCulture = CultureInfo.InvariantCulture;
         MidpointRounding mode = MidpointRounding.AwayFromZero;
         int decimals1 = 1;
@@ -106,13 +106,13 @@ public static class Core_Utils
                 switch (newUnits)
                 {
                     case Dimensions_Units.MM:
-                        str1 = Size;
+                        result = Size;
                         break;
                     case Dimensions_Units.SM:
-                        str1 = Math.Round(double.Parse(Size, invariantCulture.NumberFormat) / 10.0, decimals2, mode).ToString(numberFormat1) ?? "";
+                        result = Math.Round(double.Parse(Size, invariantCulture.NumberFormat) / 10.0, decimals2, mode).ToString(numberFormat);
                         break;
                     case Dimensions_Units.DI:
-                        str1 = Math.Round(double.Parse(Size, invariantCulture.NumberFormat) / 25.399999618530273, decimals3, mode).ToString(numberFormat1) ?? "";
+                        result = Math.Round(double.Parse(Size, invariantCulture.NumberFormat) / 25.4f, decimals3, mode).ToString(numberFormat);
                         break;
                     case Dimensions_Units.FI:
                         float di = float.Parse(Size, invariantCulture.NumberFormat);
@@ -135,11 +135,11 @@ public static class Core_Utils
                                     IsDecimate = false;
                             }
 
-                            str1 = numerator1.ToString() + " " + numerator2.ToString() + "/" + denominator.ToString();
+                            result = numerator1.ToString() + " " + numerator2.ToString() + "/" + denominator.ToString();
                         }
                         else
 
-                            str1 = numerator1.ToString() ?? "";
+                            result = numerator1.ToString();
                         break;
                 }
 
@@ -148,19 +148,19 @@ public static class Core_Utils
                 switch (newUnits)
                 {
                     case Dimensions_Units.MM:
-                        str1 = Math.Round(double.Parse(Size, invariantCulture.NumberFormat) * 10.0, decimals1, mode).ToString(numberFormat1) ?? "";
+                        result = Math.Round(double.Parse(Size, invariantCulture.NumberFormat) * 10.0, decimals1, mode).ToString(numberFormat);
                         break;
                     case Dimensions_Units.SM:
-                        str1 = Size;
+                        result = Size;
                         break;
                     case Dimensions_Units.DI:
-                        str1 = Math.Round((double)(float.Parse(Size, invariantCulture.NumberFormat) / 2.54f), decimals3, mode).ToString(numberFormat1) ?? "";
+                        result = Math.Round(float.Parse(Size, invariantCulture.NumberFormat) / 2.54f, decimals3, mode).ToString(numberFormat);
                         break;
                     case Dimensions_Units.FI:
-                        float num8 = float.Parse(Size, invariantCulture.NumberFormat);
+                        float sm = float.Parse(Size, invariantCulture.NumberFormat);
                         int denominator = 64;
-                        int numerator1 = (int)(num8 / 2.54f);
-                        int numerator2 = (int)((num8 - numerator1 * 2.54f) / 2.54f * denominator);
+                        int numerator1 = (int)(sm / 2.54f);
+                        int numerator2 = (int)((sm - numerator1 * 2.54f) / 2.54f * denominator);
 
                         if (numerator2 != 0)
                         {
@@ -177,10 +177,10 @@ public static class Core_Utils
                                     IsDecimate = false;
                             }
 
-                            str1 = numerator1.ToString() + " " + numerator2.ToString() + "/" + denominator.ToString();
+                            result = numerator1.ToString() + " " + numerator2.ToString() + "/" + denominator.ToString();
                         }
                         else
-                            str1 = numerator1.ToString() ?? "";
+                            result = numerator1.ToString();
                         break;
                 }
 
@@ -189,23 +189,23 @@ public static class Core_Utils
                 switch (newUnits)
                 {
                     case Dimensions_Units.MM:
-                        str1 = Math.Round((double)(float.Parse(Size, invariantCulture.NumberFormat) * 25.4f), decimals1, mode).ToString(numberFormat1) ?? "";
+                        result = Math.Round(float.Parse(Size, invariantCulture.NumberFormat) * 25.4f, decimals1, mode).ToString(numberFormat);
                         break;
                     case Dimensions_Units.SM:
-                        str1 = Math.Round(double.Parse(Size, invariantCulture.NumberFormat) * 2.54f, decimals2, mode).ToString(numberFormat1) ?? "";
+                        result = Math.Round(double.Parse(Size, invariantCulture.NumberFormat) * 2.54f, decimals2, mode).ToString(numberFormat);
                         break;
                     case Dimensions_Units.DI:
-                        str1 = Size;
+                        result = Size;
                         break;
                     case Dimensions_Units.FI:
-                        float num14 = float.Parse(Size, invariantCulture.NumberFormat);
+                        float inches = float.Parse(Size, invariantCulture.NumberFormat);
                         int denominator = 64;
-                        int numerator1 = (int)Math.Truncate(num14);
-                        int numerator2 = (int)Math.Round((double)((num14 - numerator1) * denominator));
+                        int numerator1 = (int)Math.Truncate(inches);
+                        int numerator2 = (int)Math.Round((inches - numerator1) * denominator);
 
                         if(numerator2 == 0)
                         {
-                            str1 = Size;
+                            result = Size;
                             break;
                         }
                         else
@@ -223,7 +223,7 @@ public static class Core_Utils
                                     IsDecimate = false;
                             }
 
-                            str1 = numerator1.ToString() + " " + numerator2.ToString() + "/" + denominator.ToString();
+                            result = numerator1.ToString() + " " + numerator2.ToString() + "/" + denominator.ToString();
                             break;
                         }
                 }
@@ -232,64 +232,64 @@ public static class Core_Utils
                 switch (newUnits)
                 {
                     case Dimensions_Units.MM:
-                        float num20 = 0.0f;
-                        float num21 = 0.0f;
+                        float wholeMM = 0.0f;
+                        float fractionMM = 0.0f;
 
                         if (Size.IndexOf(" ") != -1 && Size.IndexOf(" ") < Size.Length - 3)
                         {
-                            num20 = (float)Math.Round((double)(float.Parse(Size.Substring(0, Size.IndexOf(" ")), invariantCulture.NumberFormat) * 25.4f), 2, mode);
+                            wholeMM = (float)Math.Round(float.Parse(Size.Substring(0, Size.IndexOf(" ")), invariantCulture.NumberFormat) * 25.4f, 2, mode);
                         }
 
                         if (Size.IndexOf(" ") == -1 && Size.IndexOf("/") == -1)
                         {
-                            num20 = (float)Math.Round((double)(float.Parse(Size, NumberFormatInfo.InvariantInfo) * 25.4f), 2, mode);
+                            wholeMM = (float)Math.Round(float.Parse(Size, NumberFormatInfo.InvariantInfo) * 25.4f, 2, mode);
                         }
 
                         if (Size.IndexOf(" ") != -1 && Size.IndexOf(" ") == Size.Length - 1)
                         {
                             Size = Size.Remove(Size.IndexOf(" "), 1);
-                            num20 = (float)Math.Round((double)(float.Parse(Size, NumberFormatInfo.InvariantInfo) * 25.4f), 2, mode);
+                            wholeMM = (float)Math.Round(float.Parse(Size, NumberFormatInfo.InvariantInfo) * 25.4f, 2, mode);
                         }
 
                         if (Size.IndexOf("/") != -1)
                         {
-                            float num22 = float.Parse(Size.Substring(Size.IndexOf(" ") + 1, Size.IndexOf("/") - Size.IndexOf(" ") - 1));
-                            float num23 = float.Parse(Size.Substring(Size.IndexOf("/") + 1, Size.Length - Size.IndexOf("/") - 1));
-                            num21 = (float)Math.Round((double)(num22 / num23 * 25.4f), 2, mode);
+                            float numeratorMM = float.Parse(Size.Substring(Size.IndexOf(" ") + 1, Size.IndexOf("/") - Size.IndexOf(" ") - 1));
+                            float denominatorMM = float.Parse(Size.Substring(Size.IndexOf("/") + 1, Size.Length - Size.IndexOf("/") - 1));
+                            fractionMM = (float)Math.Round(numeratorMM / denominatorMM * 25.4f, 2, mode);
                         }
 
-                        float d1 = num21 + num20;
-                        str1 = Math.Round((double)d1, decimals1, mode).ToString(numberFormat1) ?? "";
+                        float d1 = fractionMM + wholeMM;
+                        result = Math.Round(d1, decimals1, mode).ToString(numberFormat);
                         break;
                     case Dimensions_Units.SM:
-                        float num24 = 0.0f;
+                        float wholeSM = 0.0f;
                         float d2 = 0.0f;
 
                         if(Size.IndexOf(" ") != -1 && Size.IndexOf(" ") < Size.Length - 3)
                         {
-                            num24 = (float)Math.Round((double)(float.Parse(Size.Substring(0, Size.IndexOf(" ")), invariantCulture.NumberFormat) * 2.54f), 2, mode);
+                            wholeSM = (float)Math.Round(float.Parse(Size.Substring(0, Size.IndexOf(" ")), invariantCulture.NumberFormat) * 2.54f, 2, mode);
                         }
 
                         if (Size.IndexOf(" ") == -1 && Size.IndexOf("/") == -1)
                         {
-                            num24 = (float)Math.Round((double)(float.Parse(Size, NumberFormatInfo.InvariantInfo) * 2.54f), 2, mode);
+                            wholeSM = (float)Math.Round(float.Parse(Size, NumberFormatInfo.InvariantInfo) * 2.54f, 2, mode);
                         }
 
                         if (Size.IndexOf(" ") != -1 && Size.IndexOf(" ") == Size.Length - 1)
                         {
                             Size = Size.Remove(Size.IndexOf(" "), 1);
-                            num24 = (float)Math.Round((double)(float.Parse(Size, NumberFormatInfo.InvariantInfo) * 2.54f), 2, mode);
+                            wholeSM = (float)Math.Round(float.Parse(Size, NumberFormatInfo.InvariantInfo) * 2.54f, 2, mode);
                         }
 
                         if (Size.IndexOf("/") != -1)
                         {
-                            float num25 = float.Parse(Size.Substring(Size.IndexOf(" ") + 1, Size.IndexOf("/") - Size.IndexOf(" ") - 1));
-                            float num26 = float.Parse(Size.Substring(Size.IndexOf("/") + 1, Size.Length - Size.IndexOf("/") - 1));
-                            d2 = (float)Math.Round((double)(num25 / num26 * 2.54f), 2, mode);
+                            float numeratorSM = float.Parse(Size.Substring(Size.IndexOf(" ") + 1, Size.IndexOf("/") - Size.IndexOf(" ") - 1));
+                            float denominatorSM = float.Parse(Size.Substring(Size.IndexOf("/") + 1, Size.Length - Size.IndexOf("/") - 1));
+                            d2 = (float)Math.Round(numeratorSM / denominatorSM * 2.54f, 2, mode);
                         }
 
-                        d2 = (float)Math.Round((double)(d2 + num24), decimals2, mode);
-                        str1 = d2.ToString(numberFormat1) ?? "";
+                        d2 = (float)Math.Round(d2 + wholeSM, decimals2, mode);
+                        result = d2.ToString(numberFormat);
                         break;
                     case Dimensions_Units.DI:
                         if(Size.IndexOf("\"") != -1)
@@ -297,41 +297,41 @@ public static class Core_Utils
                             Size = Size.Remove(Size.IndexOf("\""));
                         }
 
-                        float num29 = 0.0f;
-                        float num30 = 0.0f;
+                        float wholeDI = 0.0f;
+                        float fractionDI = 0.0f;
 
                         if (Size.IndexOf(" ") != -1)
                         {
-                            num29 = float.Parse(Size.Substring(0, Size.IndexOf(" ")), NumberFormatInfo.InvariantInfo);
+                            wholeDI = float.Parse(Size.Substring(0, Size.IndexOf(" ")), NumberFormatInfo.InvariantInfo);
                         }
                         else if (Size.IndexOf("/") == -1)
-                            num29 = float.Parse(Size, NumberFormatInfo.InvariantInfo);
+                            wholeDI = float.Parse(Size, NumberFormatInfo.InvariantInfo);
 
                         if (Size.IndexOf("/") != -1)
                         {
-                            int num31 = int.Parse(Size.Substring(Size.IndexOf(" ") + 1, Size.IndexOf("/") - Size.IndexOf(" ") - 1));
-                            int num32 = int.Parse(Size.Substring(Size.IndexOf("/") + 1, Size.Length - Size.IndexOf("/") - 1));
-                            num30 = (float)Math.Round((double)((float)num31 / num32), decimals3, MidpointRounding.AwayFromZero);
+                            int numeratorDI = int.Parse(Size.Substring(Size.IndexOf(" ") + 1, Size.IndexOf("/") - Size.IndexOf(" ") - 1));
+                            int denominatorDI = int.Parse(Size.Substring(Size.IndexOf("/") + 1, Size.Length - Size.IndexOf("/") - 1));
+                            fractionDI = (float)Math.Round((float)numeratorDI / denominatorDI, decimals3, MidpointRounding.AwayFromZero);
                         }
 
-                        if((int)(num30 * 1000) > 0)
+                        if((int)(fractionDI * 1000) > 0)
                         {
-                            str1 = (num29 + num30).ToString(NumberFormatInfo.InvariantInfo) ?? "";
+                            result = (wholeDI + fractionDI).ToString(NumberFormatInfo.InvariantInfo);
                         }
                         else
                         {
-                            str1 = num29.ToString(NumberFormatInfo.InvariantInfo) ?? "";
+                            result = wholeDI.ToString(NumberFormatInfo.InvariantInfo);
                         }
 
                         break;
                     case Dimensions_Units.FI:
-                        str1 = Size;
+                        result = Size;
                         break;
                 }
                 break;
         }
 
-        return str1;
+        return result;
     }
 
     #endregion
