@@ -573,9 +573,9 @@ public class KDT_PostProcessor : MonoBehaviour {
                                             }
                                             for (int i5 = 0; i5 < line.Snips.Count; i5++)
                                             {
-                                                int Ls = line.Snips[i5].L;
-                                                int Xs = line.Snips[i5].Tcrd.X;                                                
-                                                if (oY <= line.Snips[i5].Tcrd.Y && oY + new_line.W >= line.Snips[i5].Tcrd.Y + line.Snips[i5].W)
+                                                int Ws = line.Snips[i5].W;
+                                                int Ys = line.Snips[i5].Tcrd.Y;                                                
+                                                if (oY <= Ys && oY + new_line.W >= Ys + Ws)
                                                 {
                                                     new_line.Snips.Add(line.Snips[i5]);
                                                     line.Snips.RemoveAt(i5);
