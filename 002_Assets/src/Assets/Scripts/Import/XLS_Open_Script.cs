@@ -68,7 +68,9 @@ public class XLS_Open_Script : MonoBehaviour
 
     void Start()
     {
-
+        GI = GameObject.Find("GI");
+        GP = GI.GetComponent<GlobalParameters>();
+        WM = GI.GetComponent<WindowsManager>();
     }
 
     public void DrawWindow(string path)
