@@ -273,7 +273,7 @@ public class PDF_DialogScript : MonoBehaviour
         for (int i = 0; i < filesI.Length; i++)
         {
             if (!IF.GetComponent<InputField>().text.Equals("")
-                && IF.GetComponent<InputField>().text.Equals( filesI[i].Name))
+                && (IF.GetComponent<InputField>().text + ".pdf").Equals( filesI[i].Name))
             {
                 isCanSave = true;
             }
