@@ -148,6 +148,8 @@ namespace GarneNo.Core.Utils
         {
             CutSheet sheet = new CutSheet(CutParams);
             B = CutParams.B;
+            GAP = B;
+            if (CutParams.Sable) { GAP = CutParams.Sable_Size; }
             P = CutParams.Margins.L1;//Отступ от начала листа
             Vector2Int mp = new Vector2Int(P, P);
             OldModel.ChPart _mPanel = Get_Panel(mp, chParts, chSnips);
@@ -451,6 +453,8 @@ namespace GarneNo.Core.Utils
         {
             CutSheet sheet = new CutSheet(cutParams);
             B = cutParams.B;
+            GAP = B;
+            if (cutParams.Sable) { GAP = cutParams.Sable_Size; }
             P = cutParams.Margins.L1;//Отступ от начала листа
             Vector2Int mp = new Vector2Int(P, P);
 
