@@ -1617,7 +1617,7 @@ public bool CheckCellInSelectedRect( GameObject cell )
                     }
                         GameObject Ucell = GameObject.Find("xlsText_" + row + "_" + col);
 
-                    if (!RectTransformUtility.RectangleContainsScreenPoint(Scroll.GetComponent<RectTransform>(), Ucell.transform.position))
+                    if ((Ucell != null) && !RectTransformUtility.RectangleContainsScreenPoint(Scroll.GetComponent<RectTransform>(), Ucell.transform.position))
                     {
 
                         Vector3 A = RowsContainer.GetComponent<RectTransform>().localPosition;
@@ -1635,6 +1635,7 @@ public bool CheckCellInSelectedRect( GameObject cell )
                 {
                     col += 1;
                        GameObject Dcell = GameObject.Find("xlsText_" + row + "_" + col);
+                       if (Dcell == null) break;
                         Vector2 v2 = new Vector2((Dcell.transform.position.x + Dcell.GetComponent<RectTransform>().rect.width), Dcell.transform.position.y);
                         if (!RectTransformUtility.RectangleContainsScreenPoint(Scroll.GetComponent<RectTransform>(), v2))
                     {
